@@ -5,6 +5,14 @@ namespace UnityEngine
 	{
 		internal static void Install()
 		{
+			Player.PhysicsStep = Physics.Step;
+			Player.AnimationStep = Animator.Step;
+			Player.RenderStep = Camera.Render;
+			Physics.Reset();
+			Graphics.Reset();
+			Camera.hostPicture = null;
+			Resources.Reset();
+			Handheld.playedMovies.Clear();
 		}
 	}
 }

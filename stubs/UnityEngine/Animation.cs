@@ -1,0 +1,100 @@
+// Unity engine stand-in: Animator (states with clip lengths and the OnAnimationFinish event), AudioSource/AudioClip, ParticleSystem.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Animator : Behaviour
+	{
+		// Host side: clip length in seconds per state (default 1 s) and the state played on activation.
+		public Dictionary<string, float> m_ClipLengths = new Dictionary<string, float>();
+		public string m_DefaultState;
+		// Host side (read): the state playing now, null before any.
+		public string m_State;
+		public float speed = 1f;
+		float m_Time;
+		bool m_Finished, m_Played;
+		int m_LastStep = -2;
+		static int s_Step;
+
+		public void Play(string stateName)
+		{
+			m_State = stateName;
+			m_Time = 0;
+			m_Finished = false;
+			m_Played = true;
+		}
+
+		public void CrossFade(string stateName, float normalizedTransitionDuration)
+		{
+			Play(stateName);
+		}
+
+		internal static void Step()
+		{
+			++s_Step;
+			foreach (Animator a in Object.FindObjectsOfType<Animator>())
+				if (a.isActiveAndEnabled)
+					a.Advance();
+		}
+
+		void Advance()
+		{
+			// activated since the last step without being told what to play: back to the default state
+			if (m_LastStep != s_Step - 1 && !m_Played && m_DefaultState != null)
+				Play(m_DefaultState);
+			m_LastStep = s_Step;
+			m_Played = false;
+			if (m_State == null || m_Finished)
+				return;
+			m_Time += Time.deltaTime * speed;
+			float length;
+			if (!m_ClipLengths.TryGetValue(m_State, out length))
+				length = 1f;
+			if (m_Time >= length)
+			{
+				m_Finished = true;
+				gameObject.SendMessage("OnAnimationFinish", m_State, SendMessageOptions.DontRequireReceiver);
+			}
+		}
+	}
+
+	public class AudioClip : Object
+	{
+		float m_Length;
+		public float length { get { return m_Length; } }
+
+		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+		{
+			return new AudioClip { name = name, m_Length = (float)lengthSamples / frequency };
+		}
+	}
+
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		float m_Start = -1;
+		AudioClip m_Playing;
+
+		public void Play()
+		{
+			m_Start = Time.time;
+			m_Playing = clip;
+		}
+
+		public bool isPlaying { get { return m_Playing != null && Time.time - m_Start < m_Playing.length; } }
+	}
+
+	public class ParticleSystem : Component
+	{
+		// Host side: how long one play lasts, in seconds.
+		public float m_Duration = 1f;
+		float m_Start = -1;
+
+		public void Play()
+		{
+			m_Start = Time.time;
+		}
+
+		public bool isPlaying { get { return m_Start >= 0 && Time.time - m_Start < m_Duration; } }
+	}
+}
