@@ -2,11 +2,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using System;
 
-public interface IAnimationHandler 
-{
-	void OnAnimationFinish( string animation );
-}
-
 public class AnimationEventListener : MonoBehaviour 
 {
 	[Serializable]

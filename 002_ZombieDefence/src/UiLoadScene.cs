@@ -16,6 +16,7 @@ public class UiLoadScene : MonoBehaviour
 	// Use this for initialization
 	void Start () 
 	{
+		mainConsole = GameObject.Find(GlobalSettingsAr.GLOBAL_OBJ).GetComponent<MainConsole>();
 		// The input, enter button and failure tip start hidden; back keeps its editor state.
 		sceneInput.gameObject.SetActive( false );
 		enter.gameObject.SetActive( false );

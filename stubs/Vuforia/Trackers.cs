@@ -1,0 +1,58 @@
+// Stands in for Vuforia's trackers and data sets (TrackerManager, ObjectTracker, DataSet, VuforiaUnity.StorageType).
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+namespace Vuforia
+{
+	public static class VuforiaUnity
+	{
+		public enum StorageType
+		{
+			STORAGE_ABSOLUTE
+		}
+	}
+
+	public class TrackerManager
+	{
+		public static readonly TrackerManager Instance = new TrackerManager();
+		readonly ObjectTracker m_Tracker = new ObjectTracker();
+
+		public T GetTracker<T>() where T : ObjectTracker
+		{
+			return (T)m_Tracker;
+		}
+	}
+
+	public class ObjectTracker
+	{
+		public readonly List<DataSet> Active = new List<DataSet>();
+
+		public DataSet CreateDataSet()
+		{
+			return new DataSet();
+		}
+
+		public bool ActivateDataSet(DataSet dataSet)
+		{
+			Active.Add(dataSet);
+			return true;
+		}
+	}
+
+	// A data set loads when its XML file exists.
+	public class DataSet
+	{
+		public string Path;
+
+		public bool Load(string path, VuforiaUnity.StorageType storage)
+		{
+			Path = path;
+			return File.Exists(path);
+		}
+	}
+
+	public class ImageTargetBehaviour : MonoBehaviour
+	{
+	}
+}
