@@ -1,0 +1,174 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text.Json.Nodes;
+using System.Threading;
+using org.cocos2dx.lua;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The start's jobs: boot, back to the host, scene loads, quit, and the AR camera's photo and video.
+public class StartTests
+{
+	const int PORT = 18770;
+	const string P = "Global/UiSystem/Photograph/", V = "Global/UiSystem/PhotoPreview/", W = "Global/UiSystem/VideoPreview/";
+
+	static StartTests()
+	{
+		GameServer.Server.Start(PORT, Repo("example/server-seed.json"));
+	}
+
+	static string Repo(string p)
+	{
+		string d = AppContext.BaseDirectory;
+		while (!File.Exists(Path.Combine(d, p)))
+		{
+			d = Path.GetDirectoryName(d);
+		}
+		return Path.Combine(d, p);
+	}
+
+	static string Boot(Action<JsonNode> edit = null)
+	{
+		string dir = Directory.CreateTempSubdirectory("start").FullName, path = Path.Combine(dir, "settings.json");
+		JsonNode s = JsonNode.Parse(File.ReadAllText(Repo("example/settings.json")));
+		s["configuration"]["server"] = "http://127.0.0.1:" + PORT + "/";
+		edit?.Invoke(s);
+		File.WriteAllText(path, s.ToJsonString());
+		Host.Boot(path);
+		return dir;
+	}
+
+	static string Run(params string[] lines)
+	{
+		return string.Join("\n", lines.Select(Host.Execute));
+	}
+
+	static bool Active(string path)
+	{
+		return GameObject.Find(path) != null;
+	}
+
+	static string Text(string path)
+	{
+		return GameObject.Find(path).GetComponent<Text>().text;
+	}
+
+	static void Until(Func<bool> done)
+	{
+		for (int i = 0; i < 500 && !done(); i++)
+		{
+			Thread.Sleep(10);
+			Player.Frame();
+		}
+		Assert.True(done());
+	}
+
+	static string Objects()
+	{
+		HttpRequestMessage req = new HttpRequestMessage(HttpMethod.Get, "http://127.0.0.1:" + PORT + "/api/users/53/objects?limit=100");
+		req.Headers.Add("Cookie", "sessionid=session-1");
+		return new HttpClient().Send(req).Content.ReadAsStringAsync().Result;
+	}
+
+	[Fact]
+	public void StartMakesCacheFoldersAndBackHandsResultToHost()
+	{
+		string data = Path.Combine(Boot(), "run", "data") + "/";
+		Assert.Equal(data, Console.MainConsole.CachePath);
+		Assert.True(Directory.Exists(data + "ARcamPhoto") && Directory.Exists(data + "ARcamVideo"));
+		GlobalData.result = "{\"n\":1}";
+		Run("touch EntryUI/Back", "frames 1");
+		Assert.Equal("{\"n\":1}", AppActivity.Result);
+		Assert.Equal("EntryScene", Run("scene"));
+		Run("load ARCamera", "frames 1");
+		Assert.Equal("ARCamera", Run("scene"));
+		GlobalData.result = "{\"n\":2}";
+		Run("touch ARCameraUI/Back", "frames 1");
+		Assert.Equal("{\"n\":2}", AppActivity.Result);
+		Assert.Equal("EntryScene", Run("scene"));
+	}
+
+	[Fact]
+	public void UnknownSceneShowsFailureTipAndQuitEndsPlayer()
+	{
+		Boot();
+		Assert.False(Active("EntryUI/FailedTip"));
+		Run("load Nowhere", "frames 1");
+		Assert.True(Active("EntryUI/FailedTip"));
+		Assert.Equal("EntryScene", Run("scene"));
+		Run("touch EntryUI/OpenZombieDefence", "frames 1");
+		Assert.Equal("ZombieDefence", Run("scene"));
+		Run("call ZombieDefenceGameController ZombieDefenceGameController ApplicationQuit");
+		Assert.True(Player.Quit);
+	}
+
+	[Fact]
+	public void PhotoIsCapturedCheckedSavedAndShared()
+	{
+		Boot();
+		Run("load ARCamera", "frames 1", "picture pattern", "touch " + P + "TakePhoto", "frames 2");
+		string photo = Directory.GetFiles(Console.MainConsole.CachePath + "LocalPhoto").Single();
+		Assert.Equal(new byte[] { 0xFF, 0xD8 }, File.ReadAllBytes(photo).Take(2));
+		Assert.Single(AppActivity.Album);
+		Assert.NotNull(GameObject.Find(V + "Photo").GetComponent<Image>().sprite);
+		Assert.False(Active(P + "TakePhoto"));
+
+		Run("type " + V + "Caption a badword", "touch " + V + "Save", "frames 1");
+		Assert.Contains("badword", Text("Global/UiSystem/PopupYesMessage(Clone)/Message"));
+		Run("touch Global/UiSystem/PopupYesMessage(Clone)/Close", "frames 12");
+		Assert.False(Active("Global/UiSystem/PopupYesMessage(Clone)"));
+
+		Run("type " + V + "Caption my photo", "touch " + V + "Save");
+		Until(() => Active(P + "TakePhoto"));
+		Assert.Contains("\"name\":\"my photo\"", Objects());
+		Assert.False(File.Exists(photo));
+
+		Run("touch " + P + "TakePhoto", "frames 2", "touch " + V + "Share");
+		Until(() => Active(P + "TakePhoto"));
+		Assert.EndsWith("|AR camera", AppActivity.Shares.Single());
+	}
+
+	[Fact]
+	public void PhotoSaveFailsOfflineOrSignedOut()
+	{
+		Boot(s => s["configuration"]["server"] = "http://127.0.0.1:1/");
+		Run("load ARCamera", "frames 1", "touch " + P + "TakePhoto", "frames 2", "touch " + V + "Save");
+		Until(() => Active("Global/UiSystem/Toast(Clone)"));
+		Assert.Equal(Localization.L_62, Text("Global/UiSystem/Toast(Clone)/Text"));
+		Assert.True(GameObject.Find("Global/UiSystem/PhotoPreview").GetComponent<CanvasGroup>().interactable);
+		Run("frames 70");
+		Assert.False(Active("Global/UiSystem/Toast(Clone)"));
+
+		Boot(s => s["configuration"]["sessionid"] = "");
+		Run("load ARCamera", "frames 1", "touch " + P + "TakePhoto", "frames 2", "touch " + V + "Share", "frames 1");
+		Assert.Equal(Localization.L_NOTLOGIN, Text("Global/UiSystem/Toast(Clone)/Text"));
+		Assert.Empty(AppActivity.Shares);
+	}
+
+	[Fact]
+	public void VideoIsRecordedPreviewedSavedOrCancelled()
+	{
+		Boot();
+		Run("load ARCamera", "frames 1", "picture pattern", "touch " + P + "HideOnRecord/VideoMode", "touch " + P + "TakeVideo");
+		Assert.StartsWith("not interactable", Run("touch " + P + "HideOnRecord/PhotoMode"));
+		Run("frames 31");
+		Assert.Equal("01.0", Text(P + "ShowOnRecord/RecordText"));
+		Run("touch " + P + "StopVideo", "frames 40");
+		Assert.NotNull(GameObject.Find(W + "Thumb").GetComponent<Image>().sprite);
+		Assert.EndsWith(".mp4", AppActivity.Album.Single());
+		Run("touch " + W + "Play");
+		Assert.Single(Handheld.playedMovies);
+		Run("touch " + W + "Save");
+		Until(() => Active(P + "TakeVideo"));
+		Assert.Contains("\"prototype\":89", Objects());
+
+		Run("touch " + P + "TakeVideo", "frames 5", "touch " + P + "StopVideo", "frames 40", "touch " + W + "Back", "frames 10");
+		Assert.Empty(Directory.GetFiles(Console.MainConsole.CachePath + "LocalVideo"));
+		Run("touch " + P + "TakeVideo", "frames 5", "touch " + P + "ShowOnRecord/CancelVideo", "frames 40");
+		Assert.False(Active(W + "Thumb"));
+		Assert.True(Active(P + "TakeVideo"));
+	}
+}
