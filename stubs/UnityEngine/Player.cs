@@ -83,14 +83,10 @@ namespace UnityEngine
 			lock (s_Posted) { posted = s_Posted.ToArray(); s_Posted.Clear(); }
 			foreach (Action a in posted) Hook(a);
 			SceneManagement.SceneManager.LoadPending();
-			while (s_Starts.Count > 0)
-			{
-				Behaviour[] st = s_Starts.ToArray();
-				s_Starts.Clear();
-				foreach (Behaviour b in st)
-					if (!b.m_Started && b.m_On && !b.m_Destroyed) { b.m_Started = true; Life(b, START); }
-			}
+			RunStarts();
 			Hook(PhysicsStep);
+			// What the physics step created starts before the Update phase, as in Unity.
+			RunStarts();
 			RunLife(UPDATE);
 			RunRoutines(false);
 			foreach (var i in s_Invokes.ToArray())
@@ -104,6 +100,17 @@ namespace UnityEngine
 			s_Destroys.Clear();
 			foreach (Object d in dead) Object.Kill(d);
 			Input.Clear();
+		}
+
+		static void RunStarts()
+		{
+			while (s_Starts.Count > 0)
+			{
+				Behaviour[] st = s_Starts.ToArray();
+				s_Starts.Clear();
+				foreach (Behaviour b in st)
+					if (!b.m_Started && b.m_On && !b.m_Destroyed) { b.m_Started = true; Life(b, START); }
+			}
 		}
 
 		static void Hook(Action a)
