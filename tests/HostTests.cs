@@ -98,6 +98,9 @@ public class HostTests
 	public void ClarityIsKeptByTheHostAndVideoShareClosesThePreview()
 	{
 		string s = Settings();
+		JsonNode n = Saved(s);
+		n["strings"] = JsonNode.Parse("{\"20007\":\"Share\",\"20008\":\"ShareDone\",\"20046\":\"Video\"}");
+		File.WriteAllText(s, n.ToJsonString());
 		Host.Boot(s);
 		Run("load ARCamera", "frames 1", "touch " + P + "HideOnRecord/VideoMode");
 		Assert.True(Shown(P + "HideOnRecord/VideoSmooth"));
