@@ -62,7 +62,7 @@ public static class Host
 		{
 			case "call":
 			{
-				Component c = Comp(Find(a[0]), a[1]);
+				object c = a[1] == "GameObject" ? Find(a[0]) : (object)Comp(Find(a[0]), a[1]);
 				// Each parameter takes one word, the first one all the words left over.
 				int n = a.Length - 3;
 				MethodInfo m = Array.Find(c.GetType().GetMethods(ANY), x => x.Name == a[2] && (n == 0 ? x.GetParameters().Length == 0 : x.GetParameters().Length is > 0 and var l && l <= n));
