@@ -171,4 +171,18 @@ public class StartTests
 		Assert.False(Active(W + "Thumb"));
 		Assert.True(Active(P + "TakeVideo"));
 	}
+
+	[Fact]
+	public void ARCameraSceneRunsItsUtilityScripts()
+	{
+		Boot();
+		File.WriteAllText(Console.MainConsole.CachePath + "ARCamera.xml", "<dataset/>");
+		Run("load ARCamera", "frames 40");
+		Assert.EndsWith("ARCamera.xml", Vuforia.TrackerManager.Instance.GetTracker<Vuforia.ObjectTracker>().Active.Last().Path);
+		Transform logo = GameObject.Find("ObjectRoot/Logo").transform;
+		Assert.Equal(1f, logo.localPosition.y, 3);
+		Assert.Equal(1f, logo.localScale.x, 3);
+		Assert.Equal(1, GameObject.Find("ObjectRoot/Effect").GetComponent<EffectSettings>().Collisions);
+		Assert.Single(GameObject.Find("ObjectRoot/WebViewCube").GetComponent<UniWebDemo>().Alerts);
+	}
 }
