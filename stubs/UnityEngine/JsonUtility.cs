@@ -10,6 +10,8 @@ namespace UnityEngine
 		static JsonSerializerOptions s_Options = new JsonSerializerOptions
 		{
 			IncludeFields = true,
+			// quotes and non-ASCII text written as Unity writes them (\" rather than \u0022)
+			Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping,
 			TypeInfoResolver = new DefaultJsonTypeInfoResolver { Modifiers = { UnityFields } }
 		};
 
