@@ -11,18 +11,6 @@ public class HostTests
 {
 	const string P = "Global/UiSystem/Photograph/", W = "Global/UiSystem/VideoPreview/";
 
-	static string Settings()
-	{
-		string d = System.AppContext.BaseDirectory;
-		while (!File.Exists(Path.Combine(d, "example/settings.json")))
-		{
-			d = Path.GetDirectoryName(d);
-		}
-		string path = Path.Combine(Directory.CreateTempSubdirectory("host").FullName, "settings.json");
-		File.Copy(Path.Combine(d, "example/settings.json"), path);
-		return path;
-	}
-
 	static void Run(params string[] lines)
 	{
 		foreach (string l in lines)
@@ -44,7 +32,7 @@ public class HostTests
 	[Fact]
 	public void PaymentIsAnsweredUnpaidUnlessTheTestPays()
 	{
-		string s = Settings();
+		string s = TestHost.Settings();
 		Host.Boot(s);
 		Run("load ZombieDefence", "frames 1", "touch Canvas/StartScreen/BuyGold", "touch Canvas/UIPay/BackGroundOne/ToPay", "touch Canvas/UIPay/BackGroundTwo/WeChat");
 		Assert.False(Shown("Canvas/UIPay/PayFailed"));
@@ -67,7 +55,7 @@ public class HostTests
 	[Fact]
 	public void PickedImageBecomesTheCameraBackground()
 	{
-		string s = Settings();
+		string s = TestHost.Settings();
 		Host.Boot(s);
 		Run("load ARCamera", "frames 1", "picture pattern", "touch " + P + "TakePhoto", "frames 2", "touch Global/UiSystem/PhotoPreview/Back", "frames 12");
 		Assert.False(Shown("BgCameraCanvas"));
@@ -97,10 +85,7 @@ public class HostTests
 	[Fact]
 	public void ClarityIsKeptByTheHostAndVideoShareClosesThePreview()
 	{
-		string s = Settings();
-		JsonNode n = Saved(s);
-		n["strings"] = JsonNode.Parse("{\"20007\":\"Share\",\"20008\":\"ShareDone\",\"20046\":\"Video\"}");
-		File.WriteAllText(s, n.ToJsonString());
+		string s = TestHost.Settings(n => n["strings"] = JsonNode.Parse("{\"20007\":\"Share\",\"20008\":\"ShareDone\",\"20046\":\"Video\"}"));
 		Host.Boot(s);
 		Run("load ARCamera", "frames 1", "touch " + P + "HideOnRecord/VideoMode");
 		Assert.True(Shown(P + "HideOnRecord/VideoSmooth"));

@@ -17,13 +17,6 @@ public class NetworkTests : IDisposable
 	ARCameraNetwork m_Net;
 	readonly TextWriter m_Out = System.Console.Out;
 
-	static string Repo(string file)
-	{
-		string d = AppContext.BaseDirectory;
-		while (!File.Exists(Path.Combine(d, file))) d = Path.GetDirectoryName(d);
-		return Path.Combine(d, file);
-	}
-
 	// Game server seeded from the example (player 900, anna 4200, bo 2500, chen none), the host signed in with the session.
 	void Boot(string session)
 	{
@@ -32,14 +25,13 @@ public class NetworkTests : IDisposable
 		l.Start();
 		int port = ((IPEndPoint)l.LocalEndpoint).Port;
 		l.Stop();
-		m_Server = GameServer.Server.Start(port, Repo("example/server-seed.json"));
-		JsonNode s = JsonNode.Parse(File.ReadAllText(Repo("example/settings.json")));
-		s["persistentDataPath"] = "data";
-		s["custom2"] = "{\"custom2\":{\"campaign\":{\"zombie_rank_total\":{\"value\":900}}}}";
-		s["configuration"]["server"] = "http://127.0.0.1:" + port + "/";
-		s["configuration"]["sessionid"] = session;
-		File.WriteAllText(Path.Combine(m_Dir, "settings.json"), s.ToJsonString());
-		Host.Boot(Path.Combine(m_Dir, "settings.json"));
+		m_Server = GameServer.Server.Start(port, TestHost.Repo("example/server-seed.json"));
+		TestHost.Boot(s =>
+		{
+			s["custom2"] = "{\"custom2\":{\"campaign\":{\"zombie_rank_total\":{\"value\":900}}}}";
+			s["configuration"]["server"] = "http://127.0.0.1:" + port + "/";
+			s["configuration"]["sessionid"] = session;
+		});
 		m_Net = GameObject.Find("Global").GetComponent<UnityScene>().network;
 	}
 

@@ -15,15 +15,7 @@ public class ScanTests
 	// Boots with a fresh copy of the example settings (and these odds) and opens the scan game.
 	static void Start()
 	{
-		string dir = Directory.CreateTempSubdirectory("scan").FullName, src = "example/settings.json";
-		while (!File.Exists(src))
-		{
-			src = "../" + src;
-		}
-		JsonNode settings = JsonNode.Parse(File.ReadAllText(src));
-		settings["data"] = ODDS;
-		File.WriteAllText(dir + "/settings.json", settings.ToJsonString());
-		Host.Boot(dir + "/settings.json");
+		TestHost.Boot(s => s["data"] = ODDS);
 		Run("load QuavilorGame");
 		Run("frames 1");
 	}

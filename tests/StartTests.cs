@@ -17,28 +17,16 @@ public class StartTests
 
 	static StartTests()
 	{
-		GameServer.Server.Start(PORT, Repo("example/server-seed.json"));
-	}
-
-	static string Repo(string p)
-	{
-		string d = AppContext.BaseDirectory;
-		while (!File.Exists(Path.Combine(d, p)))
-		{
-			d = Path.GetDirectoryName(d);
-		}
-		return Path.Combine(d, p);
+		GameServer.Server.Start(PORT, TestHost.Repo("example/server-seed.json"));
 	}
 
 	static string Boot(Action<JsonNode> edit = null)
 	{
-		string dir = Directory.CreateTempSubdirectory("start").FullName, path = Path.Combine(dir, "settings.json");
-		JsonNode s = JsonNode.Parse(File.ReadAllText(Repo("example/settings.json")));
-		s["configuration"]["server"] = "http://127.0.0.1:" + PORT + "/";
-		edit?.Invoke(s);
-		File.WriteAllText(path, s.ToJsonString());
-		Host.Boot(path);
-		return dir;
+		return Path.GetDirectoryName(TestHost.Boot(s =>
+		{
+			s["configuration"]["server"] = "http://127.0.0.1:" + PORT + "/";
+			edit?.Invoke(s);
+		}));
 	}
 
 	static string Run(params string[] lines)

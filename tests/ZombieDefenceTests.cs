@@ -13,18 +13,12 @@ public class ZombieDefenceTests
 	// A fresh settings copy (offline, a stored best score of 0), the scene loaded and shown.
 	void Boot()
 	{
-		string dir = Directory.GetCurrentDirectory();
-		while (!File.Exists(Path.Combine(dir, "example/settings.json")))
+		TestHost.Boot(s =>
 		{
-			dir = Path.GetDirectoryName(dir);
-		}
-		JsonObject s = JsonNode.Parse(File.ReadAllText(Path.Combine(dir, "example/settings.json"))).AsObject();
-		s["network"] = false;
-		s["gold"] = 100;
-		s["custom2"] = "{\"custom2\":{\"campaign\":{\"zombie_rank_total\":{\"value\":0}}}}";
-		string path = Path.Combine(Directory.CreateTempSubdirectory().FullName, "settings.json");
-		File.WriteAllText(path, s.ToJsonString());
-		Host.Boot(path);
+			s["network"] = false;
+			s["gold"] = 100;
+			s["custom2"] = "{\"custom2\":{\"campaign\":{\"zombie_rank_total\":{\"value\":0}}}}";
+		});
 		Run("load ZombieDefence", "frames 2");
 		c = GameObject.Find("ZombieDefenceGameController").GetComponent<ZombieDefenceGameController>();
 	}
