@@ -1,6 +1,9 @@
 // Stands in for Vuforia's trackers and data sets (TrackerManager, ObjectTracker, DataSet, VuforiaUnity.StorageType).
+using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Xml;
+using System.Xml.Linq;
 using UnityEngine;
 
 namespace Vuforia
@@ -40,7 +43,7 @@ namespace Vuforia
 		}
 	}
 
-	// A data set loads when its XML file exists.
+	// A data set loads when its file at the path can be read as XML.
 	public class DataSet
 	{
 		public string Path;
@@ -48,7 +51,15 @@ namespace Vuforia
 		public bool Load(string path, VuforiaUnity.StorageType storage)
 		{
 			Path = path;
-			return File.Exists(path);
+			try
+			{
+				XDocument.Load(path);
+				return true;
+			}
+			catch (Exception e) when (e is IOException || e is UnauthorizedAccessException || e is XmlException)
+			{
+				return false;
+			}
 		}
 	}
 
