@@ -173,6 +173,24 @@ public static class Host
 				}
 				return "";
 			}
+			case "get":
+			{
+				// A component's member ("get <path> <Component> <member>") or an engine class's ("get Screen orientation"); dots go deeper.
+				object o = a.Length > 2 ? Comp(Find(a[0]), a[1]) : null;
+				Type t = o != null ? o.GetType() : typeof(Screen).Assembly.GetType("UnityEngine." + a[0], true);
+				foreach (string name in a[a.Length - 1].Split('.'))
+				{
+					FieldInfo f = t.GetField(name, ANY);
+					PropertyInfo p = f == null ? t.GetProperty(name, ANY) : null;
+					if (f == null && p == null)
+					{
+						throw new ArgumentException("no member " + name + " on " + t.Name);
+					}
+					o = f != null ? f.GetValue(o) : p.GetValue(o);
+					t = o?.GetType();
+				}
+				return "= " + (o is System.Collections.ICollection c ? string.Join(", ", c.Cast<object>()) : o ?? "null");
+			}
 			case "load":
 				GameObject.Find(GlobalSettingsAr.GLOBAL_OBJ).GetComponent<Console.MainConsole>().LoadScene(a[0]);
 				return "";
@@ -180,7 +198,8 @@ public static class Host
 				return SceneManager.GetActiveScene().name;
 			case "help":
 				return "call <path> <Component> <Method> [args] | send <path> <Method> [arg] | type <path> <text> | key <k> | touch <path>\n"
-					+ "picture <pattern|flat|noise> [n] | frames <n> | wait <seconds> | hold <path> <frames> | tree | set <path> <Component> <field> <value>\n"
+					+ "picture <pattern|flat|noise> [n] | frames <n> | wait <seconds> | hold <path> <frames> | tree | set <path> <Component> <field> <value> (x,y,z)\n"
+					+ "get <path> <Component> <member[.member]> | get <Screen|Physics|...> <member>\n"
 					+ "load <scene> | scene | help";
 		}
 		throw new ArgumentException("unknown command " + w[0] + " (help lists them)");
@@ -271,9 +290,13 @@ public static class Host
 	{
 		foreach (Component c in go.GetComponents<Component>())
 		{
-			if (c.GetType().Name == type)
+			// By its class or a base class: "Transform" also finds a RectTransform.
+			for (Type t = c.GetType(); t != typeof(Component); t = t.BaseType)
 			{
-				return c;
+				if (t.Name == type)
+				{
+					return c;
+				}
 			}
 		}
 		throw new ArgumentException("no " + type + " on " + go.name);
@@ -288,6 +311,11 @@ public static class Host
 		if (typeof(Component).IsAssignableFrom(t))
 		{
 			return Find(v).GetComponent(t);
+		}
+		if (t == typeof(Vector3))
+		{
+			float[] p = Array.ConvertAll(v.Split(','), x => float.Parse(x, CultureInfo.InvariantCulture));
+			return new Vector3(p[0], p[1], p[2]);
 		}
 		if (t.IsEnum)
 		{
