@@ -80,14 +80,16 @@ public class StartTests
 	}
 
 	[Fact]
-	public void UnknownSceneShowsFailureTipAndQuitEndsPlayer()
+	public void TypedSceneLoadsEmptyDoesNothingUnknownShowsTipAndQuitEndsPlayer()
 	{
 		Boot();
+		Run("call EntryUI/Enter GameObject SetActive true", "touch EntryUI/Enter", "frames 1");
+		Assert.Equal("EntryScene", Run("scene"));
 		Assert.False(Active("EntryUI/FailedTip"));
-		Run("load Nowhere", "frames 1");
+		Run("type EntryUI/SceneInput Nowhere", "touch EntryUI/Enter", "frames 1");
 		Assert.True(Active("EntryUI/FailedTip"));
 		Assert.Equal("EntryScene", Run("scene"));
-		Run("touch EntryUI/OpenZombieDefence", "frames 1");
+		Run("type EntryUI/SceneInput ZombieDefence", "touch EntryUI/Enter", "frames 1");
 		Assert.Equal("ZombieDefence", Run("scene"));
 		Run("call ZombieDefenceGameController ZombieDefenceGameController ApplicationQuit");
 		Assert.True(Player.Quit);
@@ -161,16 +163,45 @@ public class StartTests
 	}
 
 	[Fact]
-	public void ARCameraSceneRunsItsUtilityScripts()
+	public void EntrySceneLoadsReadableDatasetsOnceSetsTheScreenAndRestoresItOnLeaving()
+	{
+		string settings = TestHost.Settings();
+		string data = Path.Combine(Path.GetDirectoryName(settings), "run", "data") + "/";
+		Directory.CreateDirectory(data);
+		File.WriteAllText(data + "ZombieDefence.xml", "<QCARConfig/>");
+		File.WriteAllText(data + "ARCamera.xml", "not a data set");
+		var active = Vuforia.TrackerManager.Instance.GetTracker<Vuforia.ObjectTracker>().Active;
+		int before = active.Count;
+		Host.Boot(settings);
+		Run("frames 5");
+		Assert.Equal(data + "ZombieDefence.xml", Assert.Single(active.Skip(before)).Path);
+		Assert.Equal("= AutoRotation", Run("get Screen orientation"));
+		Assert.Equal("= False\n= True", Run("get Screen autorotateToLandscapeLeft", "get Screen autorotateToPortraitUpsideDown"));
+		Assert.Equal("= (0.00, -4.90, 0.00)", Run("get Physics gravity"));
+		Assert.Equal("= -1", Run("get EntryCamera Camera projectionMatrix.m11"));
+		Assert.Equal("= 2001\n= 2002", Run("get Stage/Logo Renderer sharedMaterial.renderQueue", "get Stage/LogoShadow Projector material.renderQueue"));
+		Run("load ARCamera", "frames 1");
+		Assert.Equal("= Portrait\n= True", Run("get Screen orientation", "get Screen autorotateToLandscapeLeft"));
+	}
+
+	[Fact]
+	public void EntrySceneAnimatesTheLogoAndReportsEffectsAndCubeHits()
 	{
 		Boot();
-		File.WriteAllText(Console.MainConsole.CachePath + "ARCamera.xml", "<dataset/>");
-		Run("load ARCamera", "frames 40");
-		Assert.EndsWith("ARCamera.xml", Vuforia.TrackerManager.Instance.GetTracker<Vuforia.ObjectTracker>().Active.Last().Path);
-		Transform logo = GameObject.Find("ObjectRoot/Logo").transform;
-		Assert.Equal(1f, logo.localPosition.y, 3);
-		Assert.Equal(1f, logo.localScale.x, 3);
-		Assert.Equal(1, GameObject.Find("ObjectRoot/Effect").GetComponent<EffectSettings>().Collisions);
-		Assert.Single(GameObject.Find("ObjectRoot/WebViewCube").GetComponent<UniWebDemo>().Alerts);
+		const string L = "Stage/Logo Transform ";
+		Run("frames 40");
+		Assert.Equal("= (0.00, 1.00, 0.00)\n= (-0.00, 90.00, 0.00)\n= (1.00, 1.00, 1.00)", Run("get " + L + "position", "get " + L + "rotation.eulerAngles", "get " + L + "localScale"));
+		Run("call Stage/Logo GameObject SetActive false", "call Stage/Logo GameObject SetActive true", "frames 16");
+		Assert.Equal("= (0.00, 0.50, 0.00)", Run("get " + L + "position"));
+		Run("set Stage/Logo MoveFromTo m_Time 0", "frames 1");
+		Assert.Equal("= (0.00, 1.00, 0.00)", Run("get " + L + "position"));
+		Run("call Stage/Effect/Emitter/Sparks GameObject SetActive false", "call Stage/Effect/Emitter/Sparks GameObject SetActive true");
+		Assert.Equal("= 2", Run("get Stage/Effect EffectSettings Collisions"));
+		Run("set Stage/WebViewCube Transform position 0,3,0", "frames 40");
+		string[] hits = GameObject.Find("Stage/WebViewCube").GetComponent<UniWebDemo>().Alerts.ToArray();
+		Assert.Equal(2, hits.Length);
+		Assert.EndsWith("|True", hits[0]);
+		Assert.EndsWith("|False", hits[1]);
+		Assert.True(float.Parse(hits[0].Split('|')[0]) < float.Parse(hits[1].Split('|')[0]));
 	}
 }
