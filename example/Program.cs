@@ -161,14 +161,14 @@ public static class Host
 			{
 				Component c = Comp(Find(a[0]), a[1]);
 				string v = string.Join(" ", a, 3, a.Length - 3);
-				FieldInfo f = c.GetType().GetField(a[2], ANY);
-				if (f != null)
+				MemberInfo m = Member(c.GetType(), a[2]);
+				if (m is FieldInfo f)
 				{
 					f.SetValue(c, To(v, f.FieldType));
 				}
 				else
 				{
-					PropertyInfo p = c.GetType().GetProperty(a[2], ANY);
+					PropertyInfo p = (PropertyInfo)m;
 					p.SetValue(c, To(v, p.PropertyType));
 				}
 				return "";
@@ -180,13 +180,8 @@ public static class Host
 				Type t = o != null ? o.GetType() : typeof(Screen).Assembly.GetType("UnityEngine." + a[0], true);
 				foreach (string name in a[a.Length - 1].Split('.'))
 				{
-					FieldInfo f = t.GetField(name, ANY);
-					PropertyInfo p = f == null ? t.GetProperty(name, ANY) : null;
-					if (f == null && p == null)
-					{
-						throw new ArgumentException("no member " + name + " on " + t.Name);
-					}
-					o = f != null ? f.GetValue(o) : p.GetValue(o);
+					MemberInfo m = Member(t, name);
+					o = m is FieldInfo f ? f.GetValue(o) : ((PropertyInfo)m).GetValue(o);
 					t = o?.GetType();
 				}
 				return "= " + (o is System.Collections.ICollection c ? string.Join(", ", c.Cast<object>()) : o ?? "null");
@@ -284,6 +279,12 @@ public static class Host
 			throw new ArgumentException("no object " + path);
 		}
 		return t.gameObject;
+	}
+
+	// A field, else a property, of that name, for set and get.
+	static MemberInfo Member(Type t, string name)
+	{
+		return (MemberInfo)t.GetField(name, ANY) ?? t.GetProperty(name, ANY) ?? throw new ArgumentException("no member " + name + " on " + t.Name);
 	}
 
 	static Component Comp(GameObject go, string type)
