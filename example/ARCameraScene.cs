@@ -26,5 +26,6 @@ public static class ARCameraScene
 		p.m_ARCameraRoot = ar;
 		p.BgCameraCanvas = canvas;
 		p.BgCameraCanvasImage = image;
+		p.gameObject.SetActive(true);
 	}
 }

@@ -37,11 +37,17 @@ public static class GlobalObject
 		ui.uiVideoPreview = VideoPreview(u, message);
 		ui.uiProgress = Make.Add<UiProgress>("Progress", u, false);
 		ui.uiProgress.mTipText = Make.Text("Tip", ui.uiProgress.transform);
+		// The camera UI also serves a paused game (time scale 0): its clips play on unscaled time.
+		foreach (Animator a in global.GetComponentsInChildren<Animator>(true))
+		{
+			a.updateMode = AnimatorUpdateMode.UnscaledTime;
+		}
 	}
 
+	// Hidden until a scene that uses it has joined its objects, so that its Start sees them.
 	static UiPhotograph Photograph(Transform parent, CaptureCamera capture, DiscardRender discard)
 	{
-		GameObject go = Make.Obj("Photograph", parent);
+		GameObject go = Make.Obj("Photograph", parent, false);
 		go.tag = "UiCanvasGroup";
 		go.AddComponent<CanvasGroup>();
 		UiPhotograph p = go.AddComponent<UiPhotograph>();

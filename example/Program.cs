@@ -189,13 +189,17 @@ public static class Host
 			case "load":
 				GameObject.Find(GlobalSettingsAr.GLOBAL_OBJ).GetComponent<Console.MainConsole>().LoadScene(a[0]);
 				return "";
+			case "network":
+				// The host's network flag (the phone on or off line).
+				org.cocos2dx.lua.AppActivity.SetNetwork(a[0] == "on" ? true : a[0] == "off" ? false : throw new ArgumentException("network on|off"));
+				return "";
 			case "scene":
 				return SceneManager.GetActiveScene().name;
 			case "help":
 				return "call <path> <Component> <Method> [args] | send <path> <Method> [arg] | type <path> <text> | key <k> | touch <path>\n"
 					+ "picture <pattern|flat|noise> [n] | frames <n> | wait <seconds> | hold <path> <frames> | tree | set <path> <Component> <field> <value> (x,y,z)\n"
 					+ "get <path> <Component> <member[.member]> | get <Screen|Physics|...> <member>\n"
-					+ "load <scene> | scene | help";
+					+ "load <scene> | scene | network <on|off> | help";
 		}
 		throw new ArgumentException("unknown command " + w[0] + " (help lists them)");
 	}

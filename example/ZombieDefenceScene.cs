@@ -2,6 +2,7 @@
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.Events;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using ZombieDefence;
 
@@ -161,7 +162,7 @@ public static class ZombieDefenceScene
 		UnityScene us = GameObject.Find(GlobalSettingsAr.GLOBAL_OBJ).GetComponent<UnityScene>();
 		GameObject go = Go("ZombieDefenceGameController", null);
 		ZombieDefenceGameController c = go.AddComponent<ZombieDefenceGameController>();
-		go.AddComponent<GameTimeScaleCtr>();
+		GameTimeScaleCtr clock = go.AddComponent<GameTimeScaleCtr>();
 		c.m_SceneOffset = 100;
 		c.m_MaxVideoTime = 10;
 		c.m_KeyRootName = "Keys";
@@ -219,6 +220,7 @@ public static class ZombieDefenceScene
 		Make.Button("Pause", top, c.Pause);
 		// The game's photo and video buttons also drive the camera UI of the global object.
 		UiPhotograph photo = us.uiSystem.uiPhotograph;
+		photo.gameObject.SetActive(true);
 		Make.Button("Photo", top, c.TakePhoto).onClick.AddListener(photo.OnTakePhoto);
 		Make.Button("Video", top, c.TakeVideo).onClick.AddListener(photo.OnStartVideo);
 		RectTransform recruit = (RectTransform)Make.Button("BigRecruit", c.m_GameUI, c.BigRecruit).transform;
@@ -245,7 +247,7 @@ public static class ZombieDefenceScene
 		c.m_PauseUI = Ui("PauseUI", ui, false);
 		c.m_TextQuitCountDown = Make.Text("SurvivalTime", c.m_PauseUI);
 		Make.Button("Resume", c.m_PauseUI, c.Resume);
-		Make.Button("Restart", c.m_PauseUI, c.GameRestart);
+		Make.Button("Restart", c.m_PauseUI, c.GameRestart).onClick.AddListener(clock.GameContinue);
 		Make.Button("Home", c.m_PauseUI, c.ToStartScreen);
 
 		c.m_GameOverUI = Ui("GameOverUI", ui, false);
@@ -271,6 +273,11 @@ public static class ZombieDefenceScene
 		rank.m_UserScore = mine.gameObject;
 		rank.m_RankDataItemTemplate = item.gameObject;
 		rank.m_MaxUserNum = 10;
+		// The panel's show clip ends in RankData.onUiShow (the toast of a game over played offline).
+		Make.Anim(c.m_GameOverUI.gameObject, "GameOverShow", ("GameOverShow", 0.5f));
+		AnimationEventListener shown = c.m_GameOverUI.gameObject.AddComponent<AnimationEventListener>();
+		shown.onAnimation = new AnimationEventListener.MyEvent();
+		shown.onAnimation.AddListener(s => rank.onUiShow());
 
 		c.m_PayUI = Ui("PayUI", ui, false);
 		Pages(c.m_PayUI.gameObject.AddComponent<ZombiePayForARCamera>());
@@ -284,5 +291,18 @@ public static class ZombieDefenceScene
 		c.m_AutoStopRecord.AddListener(photo.OnStopVideo);
 		c.m_AutoCancelRecord = new UnityEvent();
 		c.m_AutoCancelRecord.AddListener(photo.OnCancelVideo);
+
+		// While this scene is loaded, a preview of a photo or video taken in the game ends back in the game.
+		UnityAction back = c.OnBackFromPreview;
+		us.uiSystem.uiPhotoPreview.m_OnFinishEvent.AddListener(back);
+		us.uiSystem.uiVideoPreview.m_OnFinishEvent.AddListener(back);
+		UnityAction<Scene> unload = null;
+		unload = s =>
+		{
+			us.uiSystem.uiPhotoPreview.m_OnFinishEvent.RemoveListener(back);
+			us.uiSystem.uiVideoPreview.m_OnFinishEvent.RemoveListener(back);
+			SceneManager.sceneUnloaded -= unload;
+		};
+		SceneManager.sceneUnloaded += unload;
 	}
 }

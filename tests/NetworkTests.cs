@@ -1,10 +1,8 @@
 using System;
 using System.Collections;
 using System.IO;
-using System.Net;
-using System.Net.Http;
+using System.Text.RegularExpressions;
 using System.Text.Json.Nodes;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
@@ -12,37 +10,26 @@ using Xunit;
 
 public class NetworkTests : IDisposable
 {
-	readonly string m_Dir = Directory.CreateTempSubdirectory("net").FullName;
-	GameServer.Server m_Server;
 	ARCameraNetwork m_Net;
 	readonly TextWriter m_Out = System.Console.Out;
 
 	// Game server seeded from the example (player 900, anna 4200, bo 2500, chen none), the host signed in with the session.
-	void Boot(string session)
+	string Boot(string session)
 	{
-		m_Server?.Dispose();
-		var l = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-		l.Start();
-		int port = ((IPEndPoint)l.LocalEndpoint).Port;
-		l.Stop();
-		m_Server = GameServer.Server.Start(port, TestHost.Repo("example/server-seed.json"));
-		TestHost.Boot(s =>
+		string server = TestHost.Server();
+		string path = TestHost.Boot(s =>
 		{
 			s["custom2"] = "{\"custom2\":{\"campaign\":{\"zombie_rank_total\":{\"value\":900}}}}";
-			s["configuration"]["server"] = "http://127.0.0.1:" + port + "/";
+			s["configuration"]["server"] = server;
 			s["configuration"]["sessionid"] = session;
 		});
 		m_Net = GameObject.Find("Global").GetComponent<UnityScene>().network;
+		return path;
 	}
 
 	static bool Until(Func<bool> done)
 	{
-		for (int i = 0; i < 500 && !done(); i++)
-		{
-			Thread.Sleep(10);
-			Player.Frame();
-		}
-		return done();
+		return TestHost.Until(done);
 	}
 
 	UnityWebRequest Run(Func<Action<UnityWebRequest>, IEnumerator> call)
@@ -56,7 +43,6 @@ public class NetworkTests : IDisposable
 	public void Dispose()
 	{
 		System.Console.SetOut(m_Out);
-		m_Server?.Dispose();
 	}
 
 	[Fact]
@@ -105,54 +91,47 @@ public class NetworkTests : IDisposable
 		Assert.Contains("\"score\":3000", Run(cb => m_Net.GetRank("zombie_rank_total", cb)).downloadHandler.text);
 	}
 
+	// Offline: the game over panel's show clip brings the network toast once, nothing reaches the server
+	// (not even the player's gold), and the score goes up by itself once the network is back.
 	[Fact]
-	public void OfflineGameOverUploadsWhenNetworkReturns()
+	public void OfflineGameOverToastsOnceSendsNothingAndUploadsWhenTheNetworkIsBack()
 	{
 		Boot("session-1");
-		org.cocos2dx.lua.AppActivity.SetNetwork(false);
+		Host.Execute("network off");
 		RankData rank = GameOver(5000);
-		Player.RunFrames(5);
-		rank.onUiShow();
-		Player.RunFrames(2);
-		Assert.Contains(Localization.L_NET_ERROR, Host.Execute("tree"));
-		Assert.Contains("\"score\":900", Run(cb => m_Net.GetRank("zombie_rank_total", cb)).downloadHandler.text);
-		org.cocos2dx.lua.AppActivity.SetNetwork(true);
+		Host.Execute("frames 20");
+		Assert.Single(Regex.Matches(Host.Execute("tree"), Localization.L_NET_ERROR));
+		Host.Execute("frames 70");
+		Host.Execute("call Canvas/GameOverUI Animator Play GameOverShow");
+		Host.Execute("frames 20");
+		Assert.DoesNotContain(Localization.L_NET_ERROR, Host.Execute("tree"));
+		Host.Execute("network on");
 		Assert.True(Until(() => Ranking(rank) == "1"));
 		Assert.Contains("\"value\":5000", PlatformHelper.GetCustom2());
+		Assert.DoesNotContain("gold", PlatformHelper.GetCustom2());
 	}
 
+	// A refused answer (unknown session) leaves custom2 and the list alone; the next game over signed in uploads.
 	[Fact]
-	public async System.Threading.Tasks.Task UploadFileMovesAndUploads()
+	public void RefusedGameOverKeepsCustom2AndTheNextOneUploads()
 	{
-		Boot("session-1");
-		string path = Path.Combine(m_Dir, "photo.jpg");
-		byte[] bytes = { 0xff, 0xd8, 1, 2, 3 };
-		File.WriteAllBytes(path, bytes);
-		ARCameraNetwork.UploadFileRequest got = null;
-		m_Net.UploadFile(path, 53, r => got = r);
-		Assert.True(Until(() => got != null));
-		Assert.False(File.Exists(path));
-		Assert.Contains("FileTrans/53/", got.mNewPath);
-		Assert.Equal(bytes, File.ReadAllBytes(got.mNewPath));
-		JsonNode res = JsonNode.Parse(got.mResult);
-		Assert.NotNull(res["thumb"]);
-		Assert.NotNull(res["page"]);
-		Assert.Equal(bytes, await new HttpClient().GetByteArrayAsync((string)res["link"]));
-	}
+		string settings = Boot("stranger");
+		string custom2 = PlatformHelper.GetCustom2();
+		StringWriter log = new StringWriter();
+		System.Console.SetOut(log);
+		RankData rank = GameOver(3000);
+		Host.Execute("wait 1");
+		Assert.Equal(custom2, PlatformHelper.GetCustom2());
+		Assert.Equal(0, rank.m_PaihangGridUI.transform.childCount);
+		Assert.DoesNotContain("[Exception]", log.ToString());
 
-	[Fact]
-	public void UnknownSessionIsRefused()
-	{
-		Boot("stranger");
-		Assert.True(m_Net.HasLogin());
-		Assert.Equal(401, Run(cb => m_Net.GetRank("zombie_rank_total", cb)).responseCode);
-		string path = Path.Combine(m_Dir, "photo.jpg");
-		File.WriteAllText(path, "x");
-		bool called = false;
-		m_Net.UploadFile(path, 53, r => called = r == null);
-		Assert.True(Until(() => called));
-		Assert.True(File.Exists(path));
-		Boot("");
-		Assert.False(m_Net.HasLogin());
+		JsonNode s = JsonNode.Parse(File.ReadAllText(settings));
+		s["configuration"]["sessionid"] = "session-1";
+		File.WriteAllText(settings, s.ToJsonString());
+		Host.Boot(settings);
+		rank = GameOver(3000);
+		Assert.True(Until(() => rank.m_PaihangGridUI.transform.childCount == 3));
+		Assert.Contains("\"value\":3000", PlatformHelper.GetCustom2());
+		Assert.DoesNotContain("[Exception]", log.ToString());
 	}
 }

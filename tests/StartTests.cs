@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Text.Json.Nodes;
-using System.Threading;
 using org.cocos2dx.lua;
 using UnityEngine;
 using UnityEngine.UI;
@@ -12,19 +11,15 @@ using Xunit;
 // The start's jobs: boot, back to the host, scene loads, quit, and the AR camera's photo and video.
 public class StartTests
 {
-	const int PORT = 18770;
 	const string P = "Global/UiSystem/Photograph/", V = "Global/UiSystem/PhotoPreview/", W = "Global/UiSystem/VideoPreview/";
+	string m_Server;
 
-	static StartTests()
+	string Boot(Action<JsonNode> edit = null)
 	{
-		GameServer.Server.Start(PORT, TestHost.Repo("example/server-seed.json"));
-	}
-
-	static string Boot(Action<JsonNode> edit = null)
-	{
+		m_Server = TestHost.Server();
 		return Path.GetDirectoryName(TestHost.Boot(s =>
 		{
-			s["configuration"]["server"] = "http://127.0.0.1:" + PORT + "/";
+			s["configuration"]["server"] = m_Server;
 			edit?.Invoke(s);
 		}));
 	}
@@ -46,17 +41,12 @@ public class StartTests
 
 	static void Until(Func<bool> done)
 	{
-		for (int i = 0; i < 500 && !done(); i++)
-		{
-			Thread.Sleep(10);
-			Player.Frame();
-		}
-		Assert.True(done());
+		Assert.True(TestHost.Until(done));
 	}
 
-	static string Objects()
+	string Objects()
 	{
-		HttpRequestMessage req = new HttpRequestMessage(HttpMethod.Get, "http://127.0.0.1:" + PORT + "/api/users/53/objects?limit=100");
+		HttpRequestMessage req = new HttpRequestMessage(HttpMethod.Get, m_Server + "api/users/53/objects?limit=100");
 		req.Headers.Add("Cookie", "sessionid=session-1");
 		return new HttpClient().Send(req).Content.ReadAsStringAsync().Result;
 	}
@@ -122,6 +112,37 @@ public class StartTests
 	}
 
 	[Fact]
+	public void CancelledShareKeepsThePreviewOpen()
+	{
+		Boot(s => s["shareResult"] = "0");
+		Run("load ARCamera", "frames 1", "touch " + P + "TakePhoto", "frames 2", "touch " + V + "Share", "frames 15");
+		Assert.Single(AppActivity.Shares);
+		Assert.True(Active(V + "Photo"));
+		Assert.Empty(AppActivity.Events.Skip(1));
+		Run("touch " + V + "Back", "frames 10");
+		Assert.True(Active(P + "TakePhoto"));
+	}
+
+	// Unlocked, the objects keep their start offset in front of the AR camera wherever it goes; locked, they stay put.
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void UnlockingPutsTheObjectsBackInFrontOfTheCamera(bool lockAtStart)
+	{
+		Boot(s => s["configuration"]["lockAtStart"] = lockAtStart);
+		Run("load ARCamera", "frames 1", "set ARCamera Transform position 5,0,0", "frames 1");
+		if (!lockAtStart)
+		{
+			Assert.Equal("= (5.00, 0.00, 2.00)", Run("get ObjectRoot Transform position"));
+			Run("touch " + P + "HideOnRecord/LockUnlock", "frames 1");
+		}
+		Run("set ARCamera Transform position 0,0,7", "frames 1");
+		Assert.Equal("= (" + (lockAtStart ? "0.00, 0.00, 2.00" : "5.00, 0.00, 2.00") + ")", Run("get ObjectRoot Transform position"));
+		Run("touch " + P + "HideOnRecord/LockUnlock", "frames 1");
+		Assert.Equal("= (0.00, 0.00, 9.00)", Run("get ObjectRoot Transform position"));
+	}
+
+	[Fact]
 	public void PhotoSaveFailsOfflineOrSignedOut()
 	{
 		Boot(s => s["configuration"]["server"] = "http://127.0.0.1:1/");
@@ -151,10 +172,14 @@ public class StartTests
 		Assert.EndsWith(".mp4", AppActivity.Album.Single());
 		Run("touch " + W + "Play");
 		Assert.Single(Handheld.playedMovies);
-		Run("touch " + W + "Save");
+		Run("type " + W + "Caption my clip", "touch " + W + "Save");
 		Until(() => Active(P + "TakeVideo"));
 		Assert.Contains("\"prototype\":89", Objects());
 
+		// Each video is shared under its own caption, else the host's default title.
+		Run("touch " + P + "TakeVideo", "frames 5", "touch " + P + "StopVideo", "frames 40", "type " + W + "Caption party time", "touch " + W + "Share", "frames 15");
+		Run("touch " + P + "TakeVideo", "frames 5", "touch " + P + "StopVideo", "frames 40", "touch " + W + "Share", "frames 15");
+		Assert.Equal(new[] { "party time", "AR camera" }, AppActivity.Shares.Select(x => x.Split('|')[1]));
 		Run("touch " + P + "TakeVideo", "frames 5", "touch " + P + "StopVideo", "frames 40", "touch " + W + "Back", "frames 10");
 		Assert.Empty(Directory.GetFiles(Console.MainConsole.CachePath + "LocalVideo"));
 		Run("touch " + P + "TakeVideo", "frames 5", "touch " + P + "ShowOnRecord/CancelVideo", "frames 40");

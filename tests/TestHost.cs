@@ -1,6 +1,10 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Text.Json.Nodes;
+using System.Threading;
+using UnityEngine;
 
 // The tests' way in: a fresh copy of the example's host settings, edited per test, booted by the start.
 public static class TestHost
@@ -30,5 +34,30 @@ public static class TestHost
 		string path = Settings(edit);
 		Host.Boot(path);
 		return path;
+	}
+
+	static GameServer.Server s_Server;
+
+	// A new game server seeded from the example, on a free port; the answer is its address for the settings.
+	public static string Server()
+	{
+		s_Server?.Dispose();
+		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+		l.Start();
+		int port = ((IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		s_Server = GameServer.Server.Start(port, Repo("example/server-seed.json"));
+		return "http://127.0.0.1:" + port + "/";
+	}
+
+	// Frames at a real pace until done (answers from the server arrive meanwhile), for five seconds at most.
+	public static bool Until(Func<bool> done)
+	{
+		for (int i = 0; i < 500 && !done(); i++)
+		{
+			Thread.Sleep(10);
+			Player.Frame();
+		}
+		return done();
 	}
 }

@@ -10,12 +10,14 @@ public class ZombieDefenceTests
 {
 	ZombieDefenceGameController c;
 
-	// A fresh settings copy (offline, a stored best score of 0), the scene loaded and shown.
-	void Boot()
+	// A fresh settings copy (offline unless a server is wanted, a stored best score of 0), the scene loaded and shown.
+	void Boot(bool online = false)
 	{
+		string server = online ? TestHost.Server() : "http://127.0.0.1:1/";
 		TestHost.Boot(s =>
 		{
-			s["network"] = false;
+			s["network"] = online;
+			s["configuration"]["server"] = server;
 			s["gold"] = 100;
 			s["custom2"] = "{\"custom2\":{\"campaign\":{\"zombie_rank_total\":{\"value\":0}}}}";
 		});
@@ -124,7 +126,7 @@ public class ZombieDefenceTests
 	}
 
 	[Fact]
-	public void PauseStopsTimeAndResumeScansAgain()
+	public void PauseStopsTimeResumeScansAgainAndRestartSetsTimeGoing()
 	{
 		Boot();
 		Play();
@@ -133,17 +135,39 @@ public class ZombieDefenceTests
 		Assert.Equal("00:00:01", c.m_TextGameCountDown.text);
 		Run("touch Canvas/PauseUI/Resume", "frames 1");
 		Assert.Equal(Status.PLAYING, c.status);
-		Run("call ZombieDefenceGameController GameTimeScaleCtr GamePause");
-		Assert.Equal(0f, Time.timeScale);
-		Run("call ZombieDefenceGameController GameTimeScaleCtr GameContinue");
+		Run("frames 30", "touch Canvas/GameUI/TopBar/Pause", "touch Canvas/PauseUI/Restart", "frames 45");
+		Assert.Equal(Status.PLAYING, c.status);
 		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal("00:00:01", Text("Canvas/GameUI/TopBar/Time"));
 	}
 
+	// A photo taken in the game pauses it; the preview, closed by Back, Save (upload) or Share, goes back to playing.
 	[Fact]
-	public void RecordingStopsAtItsTimeLimit()
+	public void PhotoInTheGameReturnsToTheGame()
+	{
+		Boot(true);
+		Play();
+		foreach (string end in new[] { "Back", "Save", "Share" })
+		{
+			Run("touch Canvas/GameUI/TopBar/Photo", "frames 3");
+			Assert.Equal(Status.PAUSING, c.status);
+			Assert.Equal(0f, Time.timeScale);
+			Run("touch Global/UiSystem/PhotoPreview/" + end);
+			Assert.True(TestHost.Until(() => c.status == Status.PLAYING));
+			Assert.Equal(1f, Time.timeScale);
+		}
+		Run("frames 31");
+		Assert.Equal("00:00:01", Text("Canvas/GameUI/TopBar/Time"));
+	}
+
+	// Recording stops by the Stop button or at the time limit; the video preview's Back or Share goes back to playing.
+	[Fact]
+	public void VideoInTheGameStopsAtItsLimitAndThePreviewReturnsToTheGame()
 	{
 		Boot();
 		Play();
+		Run("touch Canvas/GameUI/TopBar/Video", "frames 20", "touch Canvas/GameUI/RecordVideoUI/Stop", "frames 40", "touch Global/UiSystem/VideoPreview/Share", "frames 15");
+		Assert.Equal(Status.PLAYING, c.status);
 		Run("touch Canvas/GameUI/TopBar/Video", "frames 30");
 		Assert.Null(GameObject.Find("Canvas/GameUI/TopBar"));
 		Assert.Equal("00:01", Text("Canvas/GameUI/RecordVideoUI/Time"));
@@ -151,8 +175,11 @@ public class ZombieDefenceTests
 		Assert.Equal(Status.PAUSING, c.status);
 		Assert.Equal(0f, Time.timeScale);
 		Assert.Null(GameObject.Find("Canvas/GameUI/RecordVideoUI"));
-		Run("call ZombieDefenceGameController ZombieDefenceGameController OnBackFromPreview", "frames 1");
+		Run("frames 40");
+		Assert.NotNull(GameObject.Find("Global/UiSystem/VideoPreview/Thumb").GetComponent<Image>().sprite);
+		Run("touch Global/UiSystem/VideoPreview/Back", "frames 12");
 		Assert.Equal(Status.PLAYING, c.status);
+		Assert.Equal(1f, Time.timeScale);
 		Assert.Equal("00:00:10", Text("Canvas/GameUI/TopBar/Time"));
 	}
 

@@ -142,7 +142,7 @@ public class RankData : MonoBehaviour
             m_LastScore = mRankResult;
             StartCoroutine(network.CampaignUpdate(RANK_DATA_KEY, mRankResult, (UnityWebRequest request)=>
             {
-                if (request.isError)
+                if (request.isError || request.responseCode / 100 != 2)
                     Debug.Log(request.error);
                 else
                 {
@@ -164,7 +164,7 @@ public class RankData : MonoBehaviour
     {
         StartCoroutine(network.GetRank(RANK_DATA_KEY, (UnityWebRequest request)=>
         {
-            if (request.isError)
+            if (request.isError || request.responseCode / 100 != 2)
                 Debug.Log(request.error);
             else
             {

@@ -78,6 +78,7 @@ public class UiVideoPreview : UiBase
         }
 
         mbShare = false;
+        mShareTitle = string.Empty;
     }
 
     void OnDisable()

@@ -24,6 +24,7 @@ namespace org.cocos2dx.lua
 		{
 			s_Path = path;
 			s_Settings = JsonNode.Parse(File.ReadAllText(path)).AsObject();
+			UnityEngine.Networking.UnityWebRequest.s_NoNetwork = !isNetworkConnect();
 			Paid = false;
 			Result = null;
 			Events.Clear();
@@ -52,6 +53,7 @@ namespace org.cocos2dx.lua
 		public static void SetNetwork(bool on)
 		{
 			Save("network", on);
+			UnityEngine.Networking.UnityWebRequest.s_NoNetwork = !on;
 		}
 
 		public static string GetConfiguration()
@@ -194,10 +196,11 @@ namespace org.cocos2dx.lua
 			Share(path, title);
 		}
 
+		// The share sheet answers what the settings say ("shareResult": "1" complete, "0" cancelled); complete by default.
 		static void Share(string path, string title)
 		{
 			Record(Shares, "share", path + "|" + title);
-			UnityPlayer.UnitySendMessage("Global", "OnShareResult", "1");
+			UnityPlayer.UnitySendMessage("Global", "OnShareResult", Str("shareResult") == "" ? "1" : Str("shareResult"));
 		}
 
 		// Answers with the image the settings name ("pickImage"), or empty when none is picked.

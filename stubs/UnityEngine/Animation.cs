@@ -1,8 +1,10 @@
-// Unity engine stand-in: Animator (states with clip lengths and the OnAnimationFinish event), AudioSource/AudioClip, ParticleSystem.
+// Unity engine stand-in: Animator (states with clip lengths, scaled or unscaled time, and the OnAnimationFinish event), AudioSource/AudioClip, ParticleSystem.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
+	public enum AnimatorUpdateMode { Normal = 0, UnscaledTime = 2 }
+
 	public class Animator : Behaviour
 	{
 		// Host side: clip length in seconds per state (default 1 s) and the state played on activation.
@@ -11,6 +13,8 @@ namespace UnityEngine
 		// Host side (read): the state playing now, null before any.
 		public string m_State;
 		public float speed = 1f;
+		// UnscaledTime: the clips play on while the time scale is 0 (a paused game).
+		public AnimatorUpdateMode updateMode;
 		float m_Time;
 		bool m_Finished, m_Played;
 		int m_LastStep = -2;
@@ -46,7 +50,7 @@ namespace UnityEngine
 			m_Played = false;
 			if (m_State == null || m_Finished)
 				return;
-			m_Time += Time.deltaTime * speed;
+			m_Time += (updateMode == AnimatorUpdateMode.UnscaledTime ? Time.FrameSeconds : Time.deltaTime) * speed;
 			float length;
 			if (!m_ClipLengths.TryGetValue(m_State, out length))
 				length = 1f;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityWebRequest (UnityEngine.Networking) and WWW: real HTTP via System.Net.Http, files via file://.
+// Stand-in for Unity's UnityWebRequest (UnityEngine.Networking) and WWW: real HTTP via System.Net.Http, files via file://; no network while the host says offline.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -33,6 +33,9 @@ namespace UnityEngine.Networking
 	public class UnityWebRequest : IDisposable
 	{
 		internal static readonly HttpClient Client = new HttpClient(new HttpClientHandler { UseCookies = false });
+		// Set by the host: the phone has no network, so requests fail without being sent.
+		internal static bool s_NoNetwork;
+		internal const string NO_NETWORK = "no network connection";
 		readonly Dictionary<string, string> m_Headers = new Dictionary<string, string>();
 
 		public string url;
@@ -65,6 +68,12 @@ namespace UnityEngine.Networking
 		public AsyncOperation Send()
 		{
 			AsyncOperation op = new AsyncOperation();
+			if (s_NoNetwork)
+			{
+				error = NO_NETWORK;
+				op.Complete();
+				return op;
+			}
 			HttpRequestMessage msg = new HttpRequestMessage(new HttpMethod(method), url);
 			if (uploadHandler != null)
 			{
@@ -136,7 +145,18 @@ namespace UnityEngine
 				try
 				{
 					// "file:/a" and "file:///a" both name the local file /a
-					bytes = url.StartsWith("file:") ? File.ReadAllBytes("/" + url.Substring(5).TrimStart('/')) : await Networking.UnityWebRequest.Client.GetByteArrayAsync(url);
+					if (url.StartsWith("file:"))
+					{
+						bytes = File.ReadAllBytes("/" + url.Substring(5).TrimStart('/'));
+					}
+					else if (Networking.UnityWebRequest.s_NoNetwork)
+					{
+						error = Networking.UnityWebRequest.NO_NETWORK;
+					}
+					else
+					{
+						bytes = await Networking.UnityWebRequest.Client.GetByteArrayAsync(url);
+					}
 				}
 				catch (Exception e)
 				{

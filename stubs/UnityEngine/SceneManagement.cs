@@ -2,6 +2,14 @@
 using System;
 using System.Collections.Generic;
 
+namespace UnityEngine
+{
+	public static partial class Application
+	{
+		public static bool CanStreamedLevelBeLoaded(string levelName) { return SceneManagement.SceneManager.Index(levelName, false) >= 0; }
+	}
+}
+
 namespace UnityEngine.SceneManagement
 {
 	public struct Scene
@@ -18,23 +26,29 @@ namespace UnityEngine.SceneManagement
 		static readonly List<(int index, AsyncOperation op)> s_Pending = new List<(int, AsyncOperation)>();
 		static Scene s_Active = new Scene { m_Index = -1 };
 
+		public static event Events.UnityAction<Scene> sceneUnloaded;
+
 		public static void Register(string name, Action build) { s_Scenes.Add((name, build)); }
 		public static Scene GetActiveScene() { return s_Active; }
 
-		static int Index(string name)
+		// An unknown name loads nothing and logs an error, as the engine does.
+		internal static int Index(string name, bool log = true)
 		{
 			int i = s_Scenes.FindIndex(s => s.name == name);
-			if (i < 0) throw new ArgumentException("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings.");
+			if (i < 0 && log) Debug.LogError("No scene named '" + name + "' is registered: nothing is loaded.");
 			return i;
 		}
-		static void Check(int i)
-		{
-			if (i < 0 || i >= s_Scenes.Count) throw new ArgumentException("Scene with build index " + i + " couldn't be loaded.");
-		}
 
-		public static void LoadScene(string sceneName) { Load(Index(sceneName)); }
-		public static void LoadScene(int sceneBuildIndex) { Check(sceneBuildIndex); Load(sceneBuildIndex); }
-		public static AsyncOperation LoadSceneAsync(string sceneName) { return Queue(Index(sceneName)); }
+		public static void LoadScene(string sceneName)
+		{
+			int i = Index(sceneName);
+			if (i >= 0) Load(i);
+		}
+		public static AsyncOperation LoadSceneAsync(string sceneName)
+		{
+			int i = Index(sceneName);
+			return i < 0 ? null : Queue(i);
+		}
 
 		static AsyncOperation Queue(int i)
 		{
@@ -58,6 +72,7 @@ namespace UnityEngine.SceneManagement
 		{
 			foreach (GameObject go in GameObject.s_All.ToArray())
 				if (go.transform.parent == null && !go.m_Keep) go.Kill();
+			if (s_Active.m_Index >= 0) sceneUnloaded?.Invoke(s_Active);
 			s_Active = new Scene { m_Index = i, m_Name = s_Scenes[i].name };
 			Player.Build(s_Scenes[i].build);
 		}
@@ -67,6 +82,7 @@ namespace UnityEngine.SceneManagement
 			s_Scenes.Clear();
 			s_Pending.Clear();
 			s_Active = new Scene { m_Index = -1 };
+			sceneUnloaded = null;
 		}
 	}
 }

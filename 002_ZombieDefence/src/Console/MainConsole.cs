@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -32,13 +31,13 @@ namespace Console
 		/// </summary>
 		public void LoadScene(string sceneName)
 		{
-			try
+			if(Application.CanStreamedLevelBeLoaded(sceneName))
 			{
 				SceneManager.LoadScene(sceneName);
 			}
-			catch(ArgumentException e)
+			else
 			{
-				Debug.LogError(e.Message);
+				Debug.LogWarning("Not a scene of the build: " + sceneName);
 				foreach(UiLoadScene ui in FindObjectsOfType<UiLoadScene>())
 				{
 					ui.OnLoadFailed();
