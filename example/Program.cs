@@ -16,7 +16,7 @@ public static class Host
 	static bool s_Started;
 	static int s_Feed;
 
-	// Scenes by build index; a builder that is not in the example yet is left out.
+	// Scenes by build index, with the class that builds each.
 	static readonly string[][] s_Scenes =
 	{
 		new[] { "EntryScene", "EntryScene" },
@@ -43,11 +43,7 @@ public static class Host
 		Player.Build(GlobalObject.Build);
 		foreach (string[] s in s_Scenes)
 		{
-			Type t = typeof(Host).Assembly.GetType(s[1]);
-			if (t != null)
-			{
-				SceneManager.Register(s[0], (Action)Delegate.CreateDelegate(typeof(Action), t.GetMethod("Build")));
-			}
+			SceneManager.Register(s[0], (Action)Delegate.CreateDelegate(typeof(Action), typeof(Host).Assembly.GetType(s[1]).GetMethod("Build")));
 		}
 		SceneManager.LoadScene("EntryScene");
 		Player.Frame();
@@ -62,7 +58,7 @@ public static class Host
 		{
 			case "call":
 			{
-				object c = a[1] == "GameObject" ? Find(a[0]) : (object)Comp(Find(a[0]), a[1]);
+				object c = Target(a[0], a[1]);
 				// Each parameter takes one word, the first one all the words left over.
 				int n = a.Length - 3;
 				MethodInfo m = Array.Find(c.GetType().GetMethods(ANY), x => x.Name == a[2] && (n == 0 ? x.GetParameters().Length == 0 : x.GetParameters().Length is > 0 and var l && l <= n));
@@ -159,7 +155,7 @@ public static class Host
 			}
 			case "set":
 			{
-				Component c = Comp(Find(a[0]), a[1]);
+				object c = Target(a[0], a[1]);
 				string v = string.Join(" ", a, 3, a.Length - 3);
 				MemberInfo m = Member(c.GetType(), a[2]);
 				if (m is FieldInfo f)
@@ -176,7 +172,7 @@ public static class Host
 			case "get":
 			{
 				// A component's member ("get <path> <Component> <member>") or an engine class's ("get Screen orientation"); dots go deeper.
-				object o = a.Length > 2 ? Comp(Find(a[0]), a[1]) : null;
+				object o = a.Length > 2 ? Target(a[0], a[1]) : null;
 				Type t = o != null ? o.GetType() : typeof(Screen).Assembly.GetType("UnityEngine." + a[0], true);
 				foreach (string name in a[a.Length - 1].Split('.'))
 				{
@@ -291,8 +287,14 @@ public static class Host
 		return (MemberInfo)t.GetField(name, ANY) ?? t.GetProperty(name, ANY) ?? throw new ArgumentException("no member " + name + " on " + t.Name);
 	}
 
-	static Component Comp(GameObject go, string type)
+	// The object itself ("GameObject"), else its component of that class.
+	static object Target(string path, string type)
 	{
+		GameObject go = Find(path);
+		if (type == "GameObject")
+		{
+			return go;
+		}
 		foreach (Component c in go.GetComponents<Component>())
 		{
 			// By its class or a base class: "Transform" also finds a RectTransform.

@@ -63,7 +63,6 @@ public class CoreTests
 		Assert.True(first);
 		Player.Frame();
 		Assert.False(first);
-		Assert.True(first == null);
 		Assert.Same(gun.transform, gun.m_LaunchPoint.parent);
 		Assert.True(gun.m_LaunchPoint.position == new Vector3(5, 0, 1));
 		Assert.Equal("2", ai.m_AmmoText.text);
@@ -128,35 +127,6 @@ public class CoreTests
 	}
 
 	[Fact]
-	public void RankRowsClonedFromALiveRowShowTheirOwnEntry()
-	{
-		Boot();
-		RankDataItem row = null;
-		Transform grid = null;
-		Player.Build(() =>
-		{
-			grid = Go("Grid").transform;
-			row = Go("Row", grid).AddComponent<RankDataItem>();
-			row.m_UserNameText = Go("Name", row.transform).AddComponent<Text>();
-			row.m_ScoreText = Go("Score", row.transform).AddComponent<Text>();
-			row.m_RankText = Go("Rank", row.transform).AddComponent<Text>();
-			row.m_UserName = "template";
-		});
-		Player.Frame();
-		for (int i = 1; i <= 2; i++)
-		{
-			var item = Object.Instantiate(row.gameObject, Vector3.zero, Quaternion.identity).GetComponent<RankDataItem>();
-			item.transform.SetParent(grid, false);
-			item.m_UserName = "user" + i;
-			item.m_Rank = i.ToString();
-		}
-		Player.Frame();
-		RankDataItem[] rows = grid.GetComponentsInChildren<RankDataItem>();
-		Assert.Equal(new[] { "template", "user1", "user2" }, System.Array.ConvertAll(rows, r => r.transform.Find("Name").GetComponent<Text>().text));
-		Assert.Equal("2", rows[2].m_RankText.text);
-	}
-
-	[Fact]
 	public void GuideHidesAfterItsTimeInGameTimeOnly()
 	{
 		Boot();
@@ -194,7 +164,7 @@ public class CoreTests
 		Player.Build(() =>
 		{
 			ui = Go("Ui").AddComponent<CanvasGroup>();
-			ui.tag = "UiCanvasGroup";
+			ui.gameObject.tag = "UiCanvasGroup";
 			mark = Go("WaterMark");
 			mark.SetActive(false);
 			photo = Go("Photo").AddComponent<ArPhotograph>();

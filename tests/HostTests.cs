@@ -80,6 +80,7 @@ public class HostTests
 		Assert.Equal(Screen.width, tex.width);
 		// A late second answer has no pending pick to reach.
 		Run("send Global OnPlatformResult " + n["pickImage"], "frames 3");
+		Assert.Same(tex, GameObject.Find("BgCameraCanvas/Image").GetComponent<Image>().sprite.texture);
 	}
 
 	[Fact]

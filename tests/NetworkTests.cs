@@ -79,7 +79,8 @@ public class NetworkTests : IDisposable
 		RankData rank = GameOver(3000);
 		Transform grid = rank.m_PaihangGridUI.transform;
 		Assert.True(Until(() => grid.childCount == 3));
-		Assert.Equal("player", grid.GetChild(1).GetComponent<RankDataItem>().m_UserName);
+		Host.Execute("frames 1");
+		Assert.Equal("player", grid.GetChild(1).Find("Name").GetComponent<Text>().text);
 		Assert.Equal("2", Ranking(rank));
 		Assert.Contains("\"value\":3000", PlatformHelper.GetCustom2());
 		// Not a new best: only the list is fetched; past m_MaxUserNum the user is not in the charts.

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 using org.cocos2dx.lua;
 using UnityEngine;
 using UnityEngine.UI;
@@ -37,6 +38,23 @@ public class StartTests
 	static string Text(string path)
 	{
 		return GameObject.Find(path).GetComponent<Text>().text;
+	}
+
+	// What the run printed (the project's and the stand-ins' logs).
+	static string Logged(Action run)
+	{
+		TextWriter o = System.Console.Out;
+		StringWriter log = new StringWriter();
+		System.Console.SetOut(log);
+		try
+		{
+			run();
+		}
+		finally
+		{
+			System.Console.SetOut(o);
+		}
+		return log.ToString();
 	}
 
 	static void Until(Func<bool> done)
@@ -193,13 +211,17 @@ public class StartTests
 		string settings = TestHost.Settings();
 		string data = Path.Combine(Path.GetDirectoryName(settings), "run", "data") + "/";
 		Directory.CreateDirectory(data);
-		File.WriteAllText(data + "ZombieDefence.xml", "<QCARConfig/>");
+		File.WriteAllText(data + "ZombieDefence.xml", "<dataset/>");
 		File.WriteAllText(data + "ARCamera.xml", "not a data set");
-		var active = Vuforia.TrackerManager.Instance.GetTracker<Vuforia.ObjectTracker>().Active;
-		int before = active.Count;
-		Host.Boot(settings);
-		Run("frames 5");
-		Assert.Equal(data + "ZombieDefence.xml", Assert.Single(active.Skip(before)).Path);
+		string log = Logged(() =>
+		{
+			Host.Boot(settings);
+			Run("frames 5");
+		});
+		Assert.Single(Regex.Matches(log, "Dataset loaded: ZombieDefence"));
+		Assert.Single(Regex.Matches(log, "Dataset failed to load: ARCamera"));
+		Assert.Contains("data set active: " + data + "ZombieDefence.xml", log);
+		Assert.DoesNotContain("Dataset loaded: ARCamera", log);
 		Assert.Equal("= AutoRotation", Run("get Screen orientation"));
 		Assert.Equal("= False\n= True", Run("get Screen autorotateToLandscapeLeft", "get Screen autorotateToPortraitUpsideDown"));
 		Assert.Equal("= (0.00, -4.90, 0.00)", Run("get Physics gravity"));
@@ -214,7 +236,7 @@ public class StartTests
 	{
 		Boot();
 		const string L = "Stage/Logo Transform ";
-		Run("frames 40");
+		string log = Logged(() => Run("frames 40"));
 		Assert.Equal("= (0.00, 1.00, 0.00)\n= (-0.00, 90.00, 0.00)\n= (1.00, 1.00, 1.00)", Run("get " + L + "position", "get " + L + "rotation.eulerAngles", "get " + L + "localScale"));
 		Run("call Stage/Logo GameObject SetActive false", "call Stage/Logo GameObject SetActive true", "frames 16");
 		Assert.Equal("= (0.00, 0.50, 0.00)", Run("get " + L + "position"));
@@ -222,11 +244,11 @@ public class StartTests
 		Assert.Equal("= (0.00, 1.00, 0.00)", Run("get " + L + "position"));
 		Run("call Stage/Effect/Emitter/Sparks GameObject SetActive false", "call Stage/Effect/Emitter/Sparks GameObject SetActive true");
 		Assert.Equal("= 2", Run("get Stage/Effect EffectSettings Collisions"));
-		Run("set Stage/WebViewCube Transform position 0,3,0", "frames 40");
-		string[] hits = GameObject.Find("Stage/WebViewCube").GetComponent<UniWebDemo>().Alerts.ToArray();
+		log += Logged(() => Run("set Stage/WebViewCube Transform position 0,3,0", "frames 40"));
+		Match[] hits = Regex.Matches(log, @"hit after ([\d.]+) s( \(first\))?").ToArray();
 		Assert.Equal(2, hits.Length);
-		Assert.EndsWith("|True", hits[0]);
-		Assert.EndsWith("|False", hits[1]);
-		Assert.True(float.Parse(hits[0].Split('|')[0]) < float.Parse(hits[1].Split('|')[0]));
+		Assert.True(hits[0].Groups[2].Success);
+		Assert.False(hits[1].Groups[2].Success);
+		Assert.True(float.Parse(hits[0].Groups[1].Value) < float.Parse(hits[1].Groups[1].Value));
 	}
 }

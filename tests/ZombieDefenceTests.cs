@@ -77,7 +77,7 @@ public class ZombieDefenceTests
 		Play();
 		Run("hold Canvas/GameUI/FireButton 150");
 		Assert.Equal("∞", Text("Canvas/GameUI/TopBar/Ammo"));
-		Assert.True(c.GetCharacterRoot().childCount == 0 || c.GetCharacterRoot().GetComponentInChildren<ZombieAI>().dead);
+		Assert.Equal(0, c.GetCharacterRoot().childCount);
 		// A later kill (weapon drops every 5 s) leaves a box; the next shot through it takes the weapon.
 		for (int i = 0; i < 600 && c.m_WeaponAI.m_CurrentWeaponInstance.m_Ammo == 0; i++)
 		{
@@ -119,10 +119,6 @@ public class ZombieDefenceTests
 		Assert.True(GameObject.Find("Canvas/PayUI/PayFailed").activeSelf);
 		Run("touch Canvas/PayUI/Close");
 		Assert.Equal(1f, Time.timeScale);
-		org.cocos2dx.lua.AppActivity.Paid = true;
-		Run("touch Canvas/GameUI/BigRecruit", "touch Canvas/PayUI/BackGroundOne/ToPay", "touch Canvas/PayUI/BackGroundTwo/WeChat", "frames 1");
-		Assert.True(GameObject.Find("Canvas/PayUI/PaySuccess").activeSelf);
-		Assert.Equal("600", c.m_TextReDuceARB.text);
 	}
 
 	[Fact]

@@ -35,7 +35,8 @@ public static class PlatformHelper
 	}
 
 	/// <summary>
-	/// The host answers later with PaySuccess or PayFailed.
+	/// The host answers later: OnPaySuccess or OnPayFailed to the shown pay panel (UIPay), else
+	/// PaySuccess or PayFailed to the game controller.
 	/// </summary>
 	public static void DoPay(int count, int channel)
 	{

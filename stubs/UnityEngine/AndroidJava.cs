@@ -10,11 +10,6 @@ namespace UnityEngine
 		internal Type m_Type;
 		internal object m_Obj;
 		internal AndroidJavaObject(Type type, object obj) { m_Type = type; m_Obj = obj; }
-		public AndroidJavaObject(string className, params object[] args)
-		{
-			m_Type = Find(className);
-			m_Obj = Activator.CreateInstance(m_Type, args);
-		}
 
 		static readonly System.Collections.Generic.Dictionary<string, Type> s_Types = new System.Collections.Generic.Dictionary<string, Type>();
 		static Type Find(string className)
@@ -53,7 +48,6 @@ namespace UnityEngine
 		}
 
 		public void Call(string methodName, params object[] args) { Invoke(methodName, args, m_Obj == null); }
-		public T Call<T>(string methodName, params object[] args) { return As<T>(Invoke(methodName, args, m_Obj == null)); }
 		public void CallStatic(string methodName, params object[] args) { Invoke(methodName, args, true); }
 		public T CallStatic<T>(string methodName, params object[] args) { return As<T>(Invoke(methodName, args, true)); }
 		public T GetStatic<T>(string fieldName) { return As<T>(Field(fieldName)); }

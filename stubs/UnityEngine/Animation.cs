@@ -1,4 +1,4 @@
-// Unity engine stand-in: Animator (states with clip lengths, scaled or unscaled time, and the OnAnimationFinish event), AudioSource/AudioClip, ParticleSystem.
+// Unity engine stand-in: Animator (states with clip lengths, scaled or unscaled time, and the OnAnimationFinish event), AudioSource/AudioClip, ParticleSystem (no sound or particles are output).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -64,41 +64,25 @@ namespace UnityEngine
 
 	public class AudioClip : Object
 	{
-		float m_Length;
-		public float length { get { return m_Length; } }
-
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
 		{
-			return new AudioClip { name = name, m_Length = (float)lengthSamples / frequency };
+			return new AudioClip { name = name };
 		}
 	}
 
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		float m_Start = -1;
-		AudioClip m_Playing;
 
 		public void Play()
 		{
-			m_Start = Time.time;
-			m_Playing = clip;
 		}
-
-		public bool isPlaying { get { return m_Playing != null && Time.time - m_Start < m_Playing.length; } }
 	}
 
 	public class ParticleSystem : Component
 	{
-		// Host side: how long one play lasts, in seconds.
-		public float m_Duration = 1f;
-		float m_Start = -1;
-
 		public void Play()
 		{
-			m_Start = Time.time;
 		}
-
-		public bool isPlaying { get { return m_Start >= 0 && Time.time - m_Start < m_Duration; } }
 	}
 }

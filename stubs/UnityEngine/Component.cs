@@ -10,16 +10,11 @@ namespace UnityEngine
 		public GameObject gameObject { get { return m_GameObject; } }
 		public Transform transform { get { return m_GameObject.transform; } }
 		public override string name { get { return m_GameObject.name; } set { m_GameObject.name = value; } }
-		public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-		public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
 		internal virtual void Die() { m_Destroyed = true; }
 	}
 
@@ -78,7 +73,7 @@ namespace UnityEngine
 		public void Invoke(string methodName, float time)
 		{
 			if (Player.Methods(GetType(), methodName).Length == 0)
-				Debug.LogError("Trying to Invoke method: " + GetType().Name + "." + methodName + " couldn't be called.");
+				Debug.LogError("Invoke: " + GetType().Name + " has no method " + methodName + ".");
 			else
 				Player.s_Invokes.Add((this, methodName, Time.time + time));
 		}
@@ -106,14 +101,8 @@ namespace UnityEngine
 	{
 		internal bool m_Done;
 		public bool isDone { get { return m_Done; } }
-		public event Action<AsyncOperation> completed;
 		internal void Complete() { Player.Post(Finish); }
-		internal void Finish()
-		{
-			if (m_Done) return;
-			m_Done = true;
-			completed?.Invoke(this);
-		}
+		internal void Finish() { m_Done = true; }
 	}
 
 	public sealed class Coroutine : YieldInstruction

@@ -25,7 +25,7 @@ namespace UnityEngine
 		public static void Quit() { Player.Quit = true; }
 	}
 
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = LandscapeLeft }
+	public enum ScreenOrientation { Portrait = 1, AutoRotation = 5 }
 
 	public static partial class Screen
 	{
@@ -60,10 +60,9 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1, m_Type2;
+		public Type m_Type0, m_Type1;
 		public RequireComponent(Type a) { m_Type0 = a; }
 		public RequireComponent(Type a, Type b) { m_Type0 = a; m_Type1 = b; }
-		public RequireComponent(Type a, Type b, Type c) { m_Type0 = a; m_Type1 = b; m_Type2 = c; }
 	}
 	public enum RuntimeInitializeLoadType { AfterSceneLoad, BeforeSceneLoad }
 	[AttributeUsage(AttributeTargets.Method)]
@@ -79,8 +78,6 @@ namespace UnityEngine
 	public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class HideInInspector : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute { }
 }
 
 namespace UnityEngine.Events
@@ -93,7 +90,6 @@ namespace UnityEngine.Events
 	public abstract class UnityEventBase
 	{
 		internal List<Delegate> m_Calls = new List<Delegate>();
-		public void RemoveAllListeners() { m_Calls.Clear(); }
 		protected void Add(Delegate d) { m_Calls.Add(d); }
 		protected void Remove(Delegate d) { m_Calls.Remove(d); }
 		protected Delegate[] Calls() { return m_Calls.ToArray(); }
@@ -114,7 +110,6 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { Remove(call); }
 		public void Invoke(T0 arg0)
 		{
 			foreach (UnityAction<T0> a in Calls()) a(arg0);

@@ -14,7 +14,6 @@ namespace UnityEngine
 		Transform m_Transform;
 		public string tag = "Untagged";
 
-		public GameObject() : this("New Game Object", false) { }
 		public GameObject(string name) : this(name, false) { }
 		public GameObject(string name, params Type[] components) : this(name, Array.IndexOf(components, typeof(RectTransform)) >= 0)
 		{
@@ -74,7 +73,7 @@ namespace UnityEngine
 			}
 			if (typeof(Transform).IsAssignableFrom(t)) return m_Transform;
 			foreach (RequireComponent q in t.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type n in new[] { q.m_Type0, q.m_Type1, q.m_Type2 })
+				foreach (Type n in new[] { q.m_Type0, q.m_Type1 })
 					if (n != null && GetComponent(n) == null) AddComponent(n);
 			Component c = Attach((Component)Activator.CreateInstance(t, true));
 			(c as Behaviour)?.SyncState();
@@ -144,7 +143,7 @@ namespace UnityEngine
 			foreach (Component c in m_Components.ToArray())
 				if (!c.m_Destroyed) got |= Player.Message(c, m, v);
 			if (!got && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + m + " has no receiver!");
+				Debug.LogError("No component of '" + name + "' takes the message " + m + ".");
 		}
 
 		public static GameObject Find(string name)

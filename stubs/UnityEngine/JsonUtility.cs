@@ -1,4 +1,4 @@
-// Unity engine stand-in: JsonUtility, handed on to System.Text.Json over the fields Unity serializes (public and [SerializeField]).
+// Unity engine stand-in: JsonUtility, handed on to System.Text.Json over the fields Unity serializes (the public ones).
 using System.Reflection;
 using System.Text.Json;
 using System.Text.Json.Serialization.Metadata;
@@ -15,7 +15,7 @@ namespace UnityEngine
 			TypeInfoResolver = new DefaultJsonTypeInfoResolver { Modifiers = { UnityFields } }
 		};
 
-		// only fields, no properties; private ones with [SerializeField]; null strings written as "" like Unity
+		// only fields, no properties; null strings written as "" like Unity
 		static void UnityFields(JsonTypeInfo ti)
 		{
 			if (ti.Kind != JsonTypeInfoKind.Object)
@@ -23,14 +23,6 @@ namespace UnityEngine
 			for (int i = ti.Properties.Count - 1; i >= 0; --i)
 				if (!(ti.Properties[i].AttributeProvider is FieldInfo) || ((FieldInfo)ti.Properties[i].AttributeProvider).IsNotSerialized)
 					ti.Properties.RemoveAt(i);
-			foreach (FieldInfo f in ti.Type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
-				if (f.IsDefined(typeof(SerializeField)))
-				{
-					JsonPropertyInfo p = ti.CreateJsonPropertyInfo(f.FieldType, f.Name);
-					p.Get = f.GetValue;
-					p.Set = f.SetValue;
-					ti.Properties.Add(p);
-				}
 			foreach (JsonPropertyInfo p in ti.Properties)
 				if (p.PropertyType == typeof(string))
 				{

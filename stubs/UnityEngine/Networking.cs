@@ -122,7 +122,6 @@ namespace UnityEngine
 
 		public byte[] bytes { get; private set; }
 		public string error { get; private set; }
-		public bool isDone { get { return m_Done; } }
 		public override bool keepWaiting { get { return !m_Done; } }
 
 		public Texture2D texture

@@ -56,7 +56,7 @@ namespace UnityEngine
 
 		static T Clone<T>(T original, Transform parent, bool world, Vector3? pos, Quaternion? rot) where T : Object
 		{
-			if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
+			if (IsNull(original)) throw new ArgumentException("Instantiate was given no object (null or destroyed).");
 			GameObject src = original as GameObject ?? (original as Component)?.gameObject;
 			if (src == null) throw new ArgumentException("Cannot instantiate " + original.GetType().Name);
 			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);

@@ -176,7 +176,7 @@ namespace UnityEngine
 			if (e == null) throw new NullReferenceException("routine is null");
 			if (!owner.gameObject.activeInHierarchy)
 			{
-				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+				Debug.LogError("No coroutine starts on '" + owner.name + "': its object is not active.");
 				return null;
 			}
 			var c = new Coroutine { m_Owner = owner };

@@ -98,7 +98,7 @@ namespace UnityEngine
 		public Material material;
 	}
 
-	public enum FullScreenMovieControlMode { Full = 0, Minimal = 1, CancelOnInput = 2, Hidden = 3 }
+	public enum FullScreenMovieControlMode { CancelOnInput = 2 }
 
 	public static class Handheld
 	{

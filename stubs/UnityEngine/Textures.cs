@@ -4,7 +4,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+	public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
 
 	public class Texture : Object
 	{

@@ -7,8 +7,7 @@ namespace Vuforia
 	{
 		public enum CameraDirection
 		{
-			CAMERA_DEFAULT,
-			CAMERA_BACK,
+			CAMERA_BACK = 1,
 			CAMERA_FRONT
 		}
 

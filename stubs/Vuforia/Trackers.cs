@@ -1,6 +1,5 @@
 // Stands in for Vuforia's trackers and data sets (TrackerManager, ObjectTracker, DataSet, VuforiaUnity.StorageType).
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Xml;
 using System.Xml.Linq;
@@ -29,8 +28,6 @@ namespace Vuforia
 
 	public class ObjectTracker
 	{
-		public readonly List<DataSet> Active = new List<DataSet>();
-
 		public DataSet CreateDataSet()
 		{
 			return new DataSet();
@@ -38,7 +35,7 @@ namespace Vuforia
 
 		public bool ActivateDataSet(DataSet dataSet)
 		{
-			Active.Add(dataSet);
+			Debug.Log("[vuforia] data set active: " + dataSet.m_Path);
 			return true;
 		}
 	}
@@ -46,11 +43,11 @@ namespace Vuforia
 	// A data set loads when its file at the path can be read as XML.
 	public class DataSet
 	{
-		public string Path;
+		internal string m_Path;
 
 		public bool Load(string path, VuforiaUnity.StorageType storage)
 		{
-			Path = path;
+			m_Path = path;
 			try
 			{
 				XDocument.Load(path);
