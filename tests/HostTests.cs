@@ -6,23 +6,11 @@ using org.cocos2dx.lua;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestHost;
 
 public class HostTests
 {
 	const string P = "Global/UiSystem/Photograph/", W = "Global/UiSystem/VideoPreview/";
-
-	static void Run(params string[] lines)
-	{
-		foreach (string l in lines)
-		{
-			Host.Execute(l);
-		}
-	}
-
-	static bool Shown(string path)
-	{
-		return GameObject.Find(path) != null;
-	}
 
 	static JsonNode Saved(string path)
 	{
@@ -35,14 +23,14 @@ public class HostTests
 		string s = TestHost.Settings();
 		Host.Boot(s);
 		Run("load ZombieDefence", "frames 1", "touch Canvas/StartScreen/BuyGold", "touch Canvas/UIPay/BackGroundOne/ToPay", "touch Canvas/UIPay/BackGroundTwo/WeChat");
-		Assert.False(Shown("Canvas/UIPay/PayFailed"));
+		Assert.False(Active("Canvas/UIPay/PayFailed"));
 		Run("frames 1");
-		Assert.True(Shown("Canvas/UIPay/PayFailed"));
+		Assert.True(Active("Canvas/UIPay/PayFailed"));
 		Assert.Equal("1|1 unpaid", AppActivity.Payments.Single());
 
 		AppActivity.Paid = true;
 		Run("touch Canvas/UIPay/Close", "touch Canvas/StartScreen/BuyGold", "touch Canvas/UIPay/BackGroundOne/ToPay", "touch Canvas/UIPay/BackGroundTwo/Zhifubao", "frames 1");
-		Assert.True(Shown("Canvas/UIPay/PaySuccess"));
+		Assert.True(Active("Canvas/UIPay/PaySuccess"));
 		Assert.Equal(100, (long)Saved(s)["gold"]);
 
 		// With the camera's panel closed, the game's own pay panel gets the answer and the gold.
@@ -58,11 +46,11 @@ public class HostTests
 		string s = TestHost.Settings();
 		Host.Boot(s);
 		Run("load ARCamera", "frames 1", "picture pattern", "touch " + P + "TakePhoto", "frames 2", "touch Global/UiSystem/PhotoPreview/Back", "frames 12");
-		Assert.False(Shown("BgCameraCanvas"));
+		Assert.False(Active("BgCameraCanvas"));
 
 		// No image picked: the answer is empty and nothing changes.
 		Run("touch " + P + "HideOnRecord/EditBg", "frames 3");
-		Assert.False(Shown("BgCameraCanvas"));
+		Assert.False(Active("BgCameraCanvas"));
 
 		JsonNode n = Saved(s);
 		n["pickImage"] = AppActivity.Album.Single();
@@ -70,12 +58,12 @@ public class HostTests
 		AppActivity.LoadSettings(s);
 		Run("touch " + P + "HideOnRecord/EditBg");
 		// The file loads on a worker thread.
-		for (int i = 0; i < 300 && !Shown("BgCameraCanvas"); i++)
+		for (int i = 0; i < 300 && !Active("BgCameraCanvas"); i++)
 		{
 			System.Threading.Thread.Sleep(10);
 			Player.Frame();
 		}
-		Assert.True(Shown("BgCameraCanvas"));
+		Assert.True(Active("BgCameraCanvas"));
 		Texture2D tex = GameObject.Find("BgCameraCanvas/Image").GetComponent<Image>().sprite.texture;
 		Assert.Equal(Screen.width, tex.width);
 		// A late second answer has no pending pick to reach.
@@ -89,23 +77,23 @@ public class HostTests
 		string s = TestHost.Settings(n => n["strings"] = JsonNode.Parse("{\"20007\":\"Share\",\"20008\":\"ShareDone\",\"20046\":\"Video\"}"));
 		Host.Boot(s);
 		Run("load ARCamera", "frames 1", "touch " + P + "HideOnRecord/VideoMode");
-		Assert.True(Shown(P + "HideOnRecord/VideoSmooth"));
+		Assert.True(Active(P + "HideOnRecord/VideoSmooth"));
 		Run("touch " + P + "HideOnRecord/VideoSmooth");
 		Assert.Equal("high", (string)Saved(s)["configuration"]["video"]);
 
 		Host.Boot(s);
 		Run("load ARCamera", "frames 1", "touch " + P + "HideOnRecord/VideoMode");
-		Assert.True(Shown(P + "HideOnRecord/VideoHigh"));
+		Assert.True(Active(P + "HideOnRecord/VideoHigh"));
 		Run("touch " + P + "TakeVideo", "frames 30", "touch " + P + "StopVideo", "frames 40");
 		string video = GameObject.Find(W.TrimEnd('/')).GetComponent<UiVideoPreview>().VideoPath;
 		Assert.Contains("clarity=high", File.ReadAllText(video));
 
 		Run("type " + W + "Caption night walk", "touch " + W + "Share", "touch " + W + "Share");
 		Assert.Equal(video + "|night walk", AppActivity.Shares.Single());
-		Assert.True(Shown(W + "Thumb"));
+		Assert.True(Active(W + "Thumb"));
 		Run("frames 15");
-		Assert.False(Shown(W + "Thumb"));
-		Assert.True(Shown(P + "TakeVideo"));
+		Assert.False(Active(W + "Thumb"));
+		Assert.True(Active(P + "TakeVideo"));
 		Assert.Contains("Share|ShareDone|Video", AppActivity.Events);
 	}
 }

@@ -7,6 +7,7 @@ using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 using Xunit;
+using static TestHost;
 
 public class NetworkTests : IDisposable
 {
@@ -27,12 +28,7 @@ public class NetworkTests : IDisposable
 		return path;
 	}
 
-	static bool Until(Func<bool> done)
-	{
-		return TestHost.Until(done);
-	}
-
-	UnityWebRequest Run(Func<Action<UnityWebRequest>, IEnumerator> call)
+	UnityWebRequest Request(Func<Action<UnityWebRequest>, IEnumerator> call)
 	{
 		UnityWebRequest got = null;
 		m_Net.StartCoroutine(call(r => got = r));
@@ -51,19 +47,16 @@ public class NetworkTests : IDisposable
 		Boot("session-1");
 		StringWriter log = new StringWriter();
 		System.Console.SetOut(log);
-		Host.Execute("call EntryUI/NetworkTest UiNetworkTest RequestPostObj");
-		Host.Execute("call EntryUI/NetworkTest UiNetworkTest GetUserData");
+		Run("call EntryUI/NetworkTest UiNetworkTest RequestPostObj", "call EntryUI/NetworkTest UiNetworkTest GetUserData");
 		Assert.True(Until(() => log.ToString().Contains("\"owner\":53") && log.ToString().Contains("demo_Unity")));
-		Host.Execute("call EntryUI/NetworkTest UiNetworkTest RequestGetObjects");
+		Run("call EntryUI/NetworkTest UiNetworkTest RequestGetObjects");
 		Assert.True(Until(() => log.ToString().Contains("[{") && log.ToString().Contains("VuforiaUnityTest")));
-		Assert.Contains("\"user\":{\"nickname\":\"demo_Unity\"}", Run(cb => m_Net.GetRank("zombie_rank_total", cb)).downloadHandler.text);
+		Assert.Contains("\"user\":{\"nickname\":\"demo_Unity\"}", Request(cb => m_Net.GetRank("zombie_rank_total", cb)).downloadHandler.text);
 	}
 
 	RankData GameOver(int time)
 	{
-		Host.Execute("load ZombieDefence");
-		Host.Execute("set ZombieDefenceGameController ZombieDefenceGameController m_TimeCounter " + time);
-		Host.Execute("call ZombieDefenceGameController ZombieDefenceGameController GameOver");
+		Run("load ZombieDefence", "set ZombieDefenceGameController ZombieDefenceGameController m_TimeCounter " + time, "call ZombieDefenceGameController ZombieDefenceGameController GameOver");
 		return GameObject.Find("ZombieDefenceGameController").GetComponent<ZombieDefence.ZombieDefenceGameController>().m_GameOverUI.GetComponent<RankData>();
 	}
 
@@ -79,7 +72,7 @@ public class NetworkTests : IDisposable
 		RankData rank = GameOver(3000);
 		Transform grid = rank.m_PaihangGridUI.transform;
 		Assert.True(Until(() => grid.childCount == 3));
-		Host.Execute("frames 1");
+		Run("frames 1");
 		Assert.Equal("player", grid.GetChild(1).Find("Name").GetComponent<Text>().text);
 		Assert.Equal("2", Ranking(rank));
 		Assert.Contains("\"value\":3000", PlatformHelper.GetCustom2());
@@ -89,7 +82,7 @@ public class NetworkTests : IDisposable
 		rank.m_MaxUserNum = 1;
 		rank.gameObject.SetActive(true);
 		Assert.True(Until(() => grid.childCount == 1 && Ranking(rank) == Localization.L_NOT_IN_CHARTS));
-		Assert.Contains("\"score\":3000", Run(cb => m_Net.GetRank("zombie_rank_total", cb)).downloadHandler.text);
+		Assert.Contains("\"score\":3000", Request(cb => m_Net.GetRank("zombie_rank_total", cb)).downloadHandler.text);
 	}
 
 	// Offline: the game over panel's show clip brings the network toast once, nothing reaches the server
@@ -98,15 +91,13 @@ public class NetworkTests : IDisposable
 	public void OfflineGameOverToastsOnceSendsNothingAndUploadsWhenTheNetworkIsBack()
 	{
 		Boot("session-1");
-		Host.Execute("network off");
+		Run("network off");
 		RankData rank = GameOver(5000);
-		Host.Execute("frames 20");
-		Assert.Single(Regex.Matches(Host.Execute("tree"), Localization.L_NET_ERROR));
-		Host.Execute("frames 70");
-		Host.Execute("call Canvas/GameOverUI Animator Play GameOverShow");
-		Host.Execute("frames 20");
-		Assert.DoesNotContain(Localization.L_NET_ERROR, Host.Execute("tree"));
-		Host.Execute("network on");
+		Run("frames 20");
+		Assert.Single(Regex.Matches(Run("tree"), Localization.L_NET_ERROR));
+		Run("frames 70", "call Canvas/GameOverUI Animator Play GameOverShow", "frames 20");
+		Assert.DoesNotContain(Localization.L_NET_ERROR, Run("tree"));
+		Run("network on");
 		Assert.True(Until(() => Ranking(rank) == "1"));
 		Assert.Contains("\"value\":5000", PlatformHelper.GetCustom2());
 		Assert.DoesNotContain("gold", PlatformHelper.GetCustom2());
@@ -121,7 +112,7 @@ public class NetworkTests : IDisposable
 		StringWriter log = new StringWriter();
 		System.Console.SetOut(log);
 		RankData rank = GameOver(3000);
-		Host.Execute("wait 1");
+		Run("wait 1");
 		Assert.Equal(custom2, PlatformHelper.GetCustom2());
 		Assert.Equal(0, rank.m_PaihangGridUI.transform.childCount);
 		Assert.DoesNotContain("[Exception]", log.ToString());

@@ -1,16 +1,12 @@
 using System.IO;
 using System.Text.Json.Nodes;
 using Xunit;
+using static TestHost;
 
 // The camera-scan collecting game, scene "QuavilorGame", played through the start's commands.
 public class ScanTests
 {
 	const string ODDS = "{\"collectables\":[{\"name\":\"quavilor_tianji\",\"percentage\":100}],\"collectables_adv\":[{\"name\":\"nobody\",\"percentage\":1}],\"cur_count\":0}";
-
-	static string Run(string line)
-	{
-		return Host.Execute(line);
-	}
 
 	// Boots with a fresh copy of the example settings (and these odds) and opens the scan game.
 	static void Start()

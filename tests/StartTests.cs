@@ -8,6 +8,7 @@ using org.cocos2dx.lua;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestHost;
 
 // The start's jobs: boot, back to the host, scene loads, quit, and the AR camera's photo and video.
 public class StartTests
@@ -23,21 +24,6 @@ public class StartTests
 			s["configuration"]["server"] = m_Server;
 			edit?.Invoke(s);
 		}));
-	}
-
-	static string Run(params string[] lines)
-	{
-		return string.Join("\n", lines.Select(Host.Execute));
-	}
-
-	static bool Active(string path)
-	{
-		return GameObject.Find(path) != null;
-	}
-
-	static string Text(string path)
-	{
-		return GameObject.Find(path).GetComponent<Text>().text;
 	}
 
 	// What the run printed (the project's and the stand-ins' logs).

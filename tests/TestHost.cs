@@ -36,6 +36,22 @@ public static class TestHost
 		return path;
 	}
 
+	// Start commands, one a line; what they print, a line each.
+	public static string Run(params string[] lines)
+	{
+		return string.Join("\n", Array.ConvertAll(lines, Host.Execute));
+	}
+
+	public static string Text(string path)
+	{
+		return GameObject.Find(path).GetComponent<UnityEngine.UI.Text>().text;
+	}
+
+	public static bool Active(string path)
+	{
+		return GameObject.Find(path) != null;
+	}
+
 	static GameServer.Server s_Server;
 
 	// A new game server seeded from the example, on a free port; the answer is its address for the settings.

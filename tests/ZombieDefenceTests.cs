@@ -5,6 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 using ZombieDefence;
 using Status = ZombieDefence.ZombieDefenceGameController.GameStatus;
+using static TestHost;
 
 public class ZombieDefenceTests
 {
@@ -23,19 +24,6 @@ public class ZombieDefenceTests
 		});
 		Run("load ZombieDefence", "frames 2");
 		c = GameObject.Find("ZombieDefenceGameController").GetComponent<ZombieDefenceGameController>();
-	}
-
-	static void Run(params string[] lines)
-	{
-		foreach (string l in lines)
-		{
-			Host.Execute(l);
-		}
-	}
-
-	static string Text(string path)
-	{
-		return GameObject.Find(path).GetComponent<Text>().text;
 	}
 
 	// Start, then the camera finds the AR target: the game plays.
