@@ -96,11 +96,12 @@ public class ScanTests
 		Assert.Equal("skill", State("QuavilorGame/Canvas/ScanUI/Guide"));
 		Run("picture pattern");
 		Run("frames 400");
+		// A touch also puts off the figure's next special animation (5 to 10 s), so the key's is the one seen.
+		Run("touch QuavilorGame/ScanTarget/quavilor_tianji");
+		Assert.Equal("skill", State("QuavilorGame/ScanTarget/quavilor_tianji"));
 		Run("key 1");
 		Run("frames 1");
 		Assert.Equal("idle", State("QuavilorGame/ScanTarget/quavilor_tianji"));
-		Run("touch QuavilorGame/ScanTarget/quavilor_tianji");
-		Assert.Equal("skill", State("QuavilorGame/ScanTarget/quavilor_tianji"));
 	}
 
 	static string State(string path)
