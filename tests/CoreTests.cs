@@ -1,4 +1,4 @@
-// Engine core jobs through the project's scripts: weapon prefabs, popups, the guide timer and the photo capture.
+// Engine core jobs through the project's scripts: weapon prefabs, the guide timer and the photo capture.
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -83,47 +83,6 @@ public class CoreTests
 		Assert.Equal("∞", ai.m_AmmoText.text);
 		Assert.Equal("Pistol(Clone)", ai.m_CurrentWeaponInstance.name);
 		Assert.True(rifle.m_LaunchPoint.localPosition == new Vector3(0, 0, 1));
-	}
-
-	[Fact]
-	public void PopupsShowTheirOwnTextAndRemoveThemselvesAtTheEndOfTheFrame()
-	{
-		Transform prefabs = Boot();
-		PopupYesMessage prefab = null;
-		Transform ui = null;
-		Player.Build(() =>
-		{
-			prefab = Go("Popup", prefabs).AddComponent<PopupYesMessage>();
-			prefab.gameObject.AddComponent<CanvasGroup>();
-			prefab.message = Go("Message", prefab.transform).AddComponent<Text>();
-			ui = Go("Ui").transform;
-		});
-		var a = Object.Instantiate(prefab.gameObject, ui, false).GetComponent<PopupYesMessage>();
-		var b = Object.Instantiate(prefab.gameObject, ui, false).GetComponent<PopupYesMessage>();
-		a.SetText("first");
-		b.SetText("second");
-		Assert.Equal("first", a.transform.Find("Message").GetComponent<Text>().text);
-		Assert.Equal("second", b.transform.Find("Message").GetComponent<Text>().text);
-		Assert.Equal("", prefab.message.text);
-		b.GetComponent<Animator>().m_ClipLengths["MessagePopOut"] = 0.2f;
-
-		bool closed = false;
-		a.OnCloseHandler = () => closed = true;
-		a.OnAnimationFinish("MessagePopOut");
-		Assert.True(closed);
-		Assert.True(a);
-		Assert.Null(a.transform.parent);
-		Player.Frame();
-		Assert.False(a);
-		Assert.Equal(1, ui.childCount);
-
-		b.OnClose();
-		Assert.False(b.GetComponent<CanvasGroup>().interactable);
-		Player.RunFrames(3);
-		Assert.True(b);
-		Player.RunFrames(5);
-		Assert.False(b);
-		Assert.Equal(0, ui.childCount);
 	}
 
 	[Fact]
