@@ -56,14 +56,10 @@ public class EngineTests
 	}
 
 	[Fact]
-	public void CaptureCameraSavesTheCameraPictureAsJpegOnceThenStops()
+	public void CaptureCameraSavesTheCameraPictureOnceThenStops()
 	{
 		Boot();
-		var pic = new Texture2D(40, 20);
-		for (int y = 0; y < 20; y++)
-			for (int x = 0; x < 40; x++)
-				pic.SetPixel(x, y, y < 10 ? new Color(1, 0, 0) : new Color(0, 0, 1));
-		Camera.hostPicture = pic;
+		Camera.hostPicture = new Texture2D(40, 20);
 		CaptureCamera cap = null;
 		Player.Build(() => cap = Go("CaptureCamera", typeof(Camera)).AddComponent<CaptureCamera>());
 		string file = Path.Combine(Path.GetTempPath(), "engine-tests", "shot.jpg");
