@@ -14,11 +14,13 @@ public class ZombieDefenceTests
 	// A fresh settings copy (offline unless a server is wanted, a stored best score of 0), the scene loaded and shown.
 	void Boot(bool online = false)
 	{
-		string server = online ? TestHost.Server() : "http://127.0.0.1:1/";
 		TestHost.Boot(s =>
 		{
 			s["network"] = online;
-			s["configuration"]["server"] = server;
+			if (online)
+			{
+				s["configuration"]["server"] = TestHost.Server();
+			}
 			s["gold"] = 100;
 			s["custom2"] = "{\"custom2\":{\"campaign\":{\"zombie_rank_total\":{\"value\":0}}}}";
 		});

@@ -200,7 +200,8 @@ namespace org.cocos2dx.lua
 		static void Share(string path, string title)
 		{
 			Record(Shares, "share", path + "|" + title);
-			UnityPlayer.UnitySendMessage("Global", "OnShareResult", Str("shareResult") == "" ? "1" : Str("shareResult"));
+			string answer = Str("shareResult");
+			UnityPlayer.UnitySendMessage("Global", "OnShareResult", answer == "" ? "1" : answer);
 		}
 
 		// Answers with the image the settings name ("pickImage"), or empty when none is picked.
