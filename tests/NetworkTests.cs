@@ -103,6 +103,25 @@ public class NetworkTests : IDisposable
 		Assert.DoesNotContain("gold", PlatformHelper.GetCustom2());
 	}
 
+	// With no rank entry stored yet, a game over whose upload fails fetches the rank, and the next showing sends the score again.
+	[Fact]
+	public void FailedUploadWithNoStoredEntryIsSentAgainOnTheNextShowing()
+	{
+		Boot("session-1");
+		PlatformHelper.SetCustom2("{\"custom2\":{\"campaign\":{}}}");
+		string server = Console.MainConsole.configuration.server;
+		Console.MainConsole.configuration.server = "http://127.0.0.1:1/";
+		StringWriter log = new StringWriter();
+		System.Console.SetOut(log);
+		RankData rank = GameOver(3000);
+		Assert.True(Until(() => Regex.Matches(log.ToString(), "refused").Count == 2));
+		Console.MainConsole.configuration.server = server;
+		rank.gameObject.SetActive(false);
+		rank.gameObject.SetActive(true);
+		Assert.True(Until(() => Ranking(rank) == "2"));
+		Assert.Contains("\"value\":3000", PlatformHelper.GetCustom2());
+	}
+
 	// A refused answer (unknown session) leaves custom2 and the list alone; the next game over signed in uploads.
 	[Fact]
 	public void RefusedGameOverKeepsCustom2AndTheNextOneUploads()

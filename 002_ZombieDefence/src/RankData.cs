@@ -96,13 +96,14 @@ public class RankData : MonoBehaviour
         {
             var custom2 = PlatformHelper.GetCustom2();
             JsonData jsonData = JsonMapper.ToObject(custom2);
-            // This assumes the stored custom2 JSON has a custom2.campaign object. A missing key or
-            // an unparsable string throws rather than yielding null.
+            // This assumes the stored custom2 JSON has a custom2.campaign object. A missing
+            // custom2 or campaign key or an unparsable string throws; a missing rank entry leaves
+            // the best score unread.
             JsonData campaignData = jsonData["custom2"]["campaign"];
             if (campaignData != null)
             {
 
-                JsonData data = campaignData[RANK_DATA_KEY];
+                JsonData data = campaignData.ContainsKey(RANK_DATA_KEY) ? campaignData[RANK_DATA_KEY] : null;
                 if (data != null)
                 {
                     if (data["value"] != null)
@@ -137,13 +138,18 @@ public class RankData : MonoBehaviour
         // existing rank is fetched as it is.
         if (m_LastScore < mRankResult)
         {
-            // The local best is raised before the request finishes. A failed upload is therefore
-            // not retried for this score while the component lives.
+            // The local best is raised before the request finishes. A failed upload puts it back,
+            // so the next showing sends the score again, and the existing rank is fetched.
+            long lastScore = m_LastScore;
             m_LastScore = mRankResult;
             StartCoroutine(network.CampaignUpdate(RANK_DATA_KEY, mRankResult, (UnityWebRequest request)=>
             {
                 if (request.isError || request.responseCode / 100 != 2)
+                {
                     Debug.Log(request.error);
+                    m_LastScore = lastScore;
+                    getRank();
+                }
                 else
                 {
                     // The server response replaces the stored custom2, which the next OnEnable
