@@ -26,23 +26,6 @@ public class StartTests
 		}));
 	}
 
-	// What the run printed (the project's and the stand-ins' logs).
-	static string Logged(Action run)
-	{
-		TextWriter o = System.Console.Out;
-		StringWriter log = new StringWriter();
-		System.Console.SetOut(log);
-		try
-		{
-			run();
-		}
-		finally
-		{
-			System.Console.SetOut(o);
-		}
-		return log.ToString();
-	}
-
 	static void Until(Func<bool> done)
 	{
 		Assert.True(TestHost.Until(done));

@@ -42,6 +42,23 @@ public static class TestHost
 		return string.Join("\n", Array.ConvertAll(lines, Host.Execute));
 	}
 
+	// What the run printed (the project's and the stand-ins' logs).
+	public static string Logged(Action run)
+	{
+		TextWriter o = System.Console.Out;
+		StringWriter log = new StringWriter();
+		System.Console.SetOut(log);
+		try
+		{
+			run();
+		}
+		finally
+		{
+			System.Console.SetOut(o);
+		}
+		return log.ToString();
+	}
+
 	public static string Text(string path)
 	{
 		return GameObject.Find(path).GetComponent<UnityEngine.UI.Text>().text;

@@ -185,6 +185,42 @@ public class ZombieDefenceTests
 		Assert.Equal(6, c.GetCharacterRoot().childCount);
 	}
 
+	// Home, then a new round with fewer spawn points: the levels are read again for them, and the clock starts at zero.
+	[Fact]
+	public void ANewRoundFromHomeReadsTheLevelsForItsSpawnPointsAndCountsFromZero()
+	{
+		Boot();
+		c.m_ZombieParamStr = new[] { "0-ALL-0.2-12-ALL-1-5" };
+		foreach (Transform map in c.m_Scenes)
+		{
+			for (int k = 3; k < 6; k++)
+			{
+				Transform point = new GameObject("Point" + k).transform;
+				point.SetParent(map.Find("Terrain/" + c.m_SpawnPointRootName), false);
+				point.localPosition = new Vector3(k * 4 - 16, 0, 30);
+			}
+		}
+		Play();
+		Run("frames 10", "set ZombieDefenceGameController ZombieDefenceGameController m_TimeCounter 100", "touch Canvas/GameUI/TopBar/Pause", "touch Canvas/PauseUI/Home");
+		foreach (Transform map in c.m_Scenes)
+		{
+			for (int k = 3; k < 6; k++)
+			{
+				Object.Destroy(map.Find("Terrain/" + c.m_SpawnPointRootName + "/Point" + k).gameObject);
+			}
+		}
+		c.m_SceneRoot.gameObject.SetActive(false);
+		Run("frames 1");
+		string log = Logged(() =>
+		{
+			Play();
+			Run("frames 95");
+		});
+		Assert.DoesNotContain("[Exception]", log);
+		Assert.Equal(12, c.GetCharacterRoot().childCount);
+		Assert.Equal("00:00:03", Text("Canvas/GameUI/TopBar/Time"));
+	}
+
 	[Fact]
 	public void TalkBubbleFollowsALivingZombieAndTheGuideHides()
 	{

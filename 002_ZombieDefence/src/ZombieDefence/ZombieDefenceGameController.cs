@@ -604,10 +604,11 @@ namespace ZombieDefence
                     m_GuideUI = guideUI.gameObject;
                 }
 
-                if(m_ZombieParams==null)
-                {
-                    InitZombieParams();
-                }
+                // Each round reads the level data again from its own scene's spawn points ("ALL"),
+                // from the first level and with the clock at zero.
+                InitZombieParams();
+                m_CurZombieParamsNum = 0;
+                m_TimeCounter = 0;
 
                 Resume();
             }
