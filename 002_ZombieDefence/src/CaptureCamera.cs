@@ -42,9 +42,8 @@ public class CaptureCamera : MonoBehaviour {
 	{
 		yield return new WaitForEndOfFrame();
 
-		// && binds tighter than ||, so a file request alone enters this block even without
-		// mRenderTexture.
-		if(mRenderTexture && onSaveToTextureHandler != null || onSaveToFileHandler != null)
+		// Either request waits until a frame has created mRenderTexture.
+		if(mRenderTexture && (onSaveToTextureHandler != null || onSaveToFileHandler != null))
 		{
 			RenderTexture lastActiveRT = RenderTexture.active;
 
@@ -104,7 +103,7 @@ public class CaptureCamera : MonoBehaviour {
 	{
 		if(mRenderTexture == null)
 		{
-			// Sized from width and height; never released here.
+			// Sized from width and height; released when this component is destroyed.
 			mRenderTexture = RenderTexture.GetTemporary (width,  height);
 		}
 	}
@@ -113,6 +112,11 @@ public class CaptureCamera : MonoBehaviour {
 	{
 		RenderTexture.ReleaseTemporary(mRenderTexture);
 		mRenderTexture = null;
+	}
+
+	void OnDestroy()
+	{
+		ReleaseRenderTexture();
 	}
 
 	bool writeByteToFile(byte[] bytes, string filename)

@@ -102,7 +102,7 @@ public class UiPhotograph : UiBase
 		cn.solvatia.SolvatiaRecorder.OnRecorderStoppedHandler = new cn.solvatia.SolvatiaRecorder.OnRecorderStopped(onRecordStopped);
 
 		// Toggling from the unlocked default leaves the objects locked at start.
-		if(Console.MainConsole.configuration.lockAtStart)
+		if(Console.MainConsole.configuration != null && Console.MainConsole.configuration.lockAtStart)
 		{
 			OnLockUnlock();
 		}
@@ -396,8 +396,10 @@ public class UiPhotograph : UiBase
 		{
 			BgCameraCanvas.gameObject.SetActive(true);
 			Texture2D tex = www.texture;
-			// Keeps the pivot of the current sprite, so the image must already hold a sprite.
-			Sprite spt = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), BgCameraCanvasImage.sprite.pivot);	
+			// Keeps the pivot of the current sprite, so the image must already hold a sprite. Its
+			// pivot is in pixels; Sprite.Create takes it normalized.
+			Sprite current = BgCameraCanvasImage.sprite;
+			Sprite spt = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(current.pivot.x / current.rect.width, current.pivot.y / current.rect.height));	
 			BgCameraCanvasImage.sprite = spt;
 		}
 		else

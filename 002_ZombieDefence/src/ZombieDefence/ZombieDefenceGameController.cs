@@ -329,11 +329,11 @@ namespace ZombieDefence
                     ZombieDefenceParams curParams = new ZombieDefenceParams();
                     m_ZombieParams.Add(curParams);
 
-                    curParams.m_Time = float.Parse(cur[0]);
-                    curParams.m_SpawnFrequency = float.Parse(cur[2]);
+                    curParams.m_Time = float.Parse(cur[0], System.Globalization.CultureInfo.InvariantCulture);
+                    curParams.m_SpawnFrequency = float.Parse(cur[2], System.Globalization.CultureInfo.InvariantCulture);
                     curParams.m_ZombieSound = int.Parse(cur[5]);
                     curParams.m_MaxZombie = int.Parse(cur[3]);
-                    curParams.m_SpawnWeapon = float.Parse(cur[6]);
+                    curParams.m_SpawnWeapon = float.Parse(cur[6], System.Globalization.CultureInfo.InvariantCulture);
 
                     string[] block = cur[1].Split(',');
                     if (block.Length > 0)
@@ -493,11 +493,11 @@ namespace ZombieDefence
                             Rigidbody rigidbody = zombies[i].gameObject.GetComponent<Rigidbody>();
                             if (rigidbody != null)
                             {
-                                float dis = Vector3.Magnitude(zombies[i].gameObject.transform.position - this.transform.position);
+                                float dis = Vector3.Magnitude(zombies[i].gameObject.transform.position - m_Dynamite_Explosive.transform.position);
 
                                 float scale = 1f - dis / m_ExplosiveRange;
 
-                                Vector3 force = (zombies[i].gameObject.transform.position - this.transform.position).normalized;
+                                Vector3 force = (zombies[i].gameObject.transform.position - m_Dynamite_Explosive.transform.position).normalized;
 
                                 force.x *= Mathf.Max(m_HitMinForce.x, m_HitForce.x * scale);
                                 force.y *= Mathf.Max(m_HitMinForce.y, m_HitForce.y * scale);

@@ -40,8 +40,9 @@ namespace ZombieDefence
                         ShowTalk(true);
                     }
                     // The count resets even when no living zombie was picked, so a miss waits a
-                    // full interval.
+                    // full interval, and the next wait is drawn anew.
                     m_FrequencyCount = 0.0f;
+                    m_NextFrequency = -1f;
                 }
             } else {
                 // While the controller is inactive any bubble is dropped and the interval
