@@ -38,6 +38,9 @@ namespace ZombieDefence
                     if(m_Talker != null) {
                         m_CurTalkSecond = 0.0f;
                         ShowTalk(true);
+                    } else {
+                        // A miss drops the talker, so its bubble goes too.
+                        ShowTalk(false);
                     }
                     // The count resets even when no living zombie was picked, so a miss waits a
                     // full interval, and the next wait is drawn anew.
