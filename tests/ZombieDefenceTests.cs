@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Text.Json.Nodes;
 using UnityEngine;
@@ -191,24 +192,20 @@ public class ZombieDefenceTests
 	{
 		Boot();
 		c.m_ZombieParamStr = new[] { "0-ALL-0.2-12-ALL-1-5" };
+		List<GameObject> added = new List<GameObject>();
 		foreach (Transform map in c.m_Scenes)
 		{
 			for (int k = 3; k < 6; k++)
 			{
-				Transform point = new GameObject("Point" + k).transform;
-				point.SetParent(map.Find("Terrain/" + c.m_SpawnPointRootName), false);
-				point.localPosition = new Vector3(k * 4 - 16, 0, 30);
+				GameObject point = new GameObject("Point" + k);
+				point.transform.SetParent(map.Find("Terrain/" + c.m_SpawnPointRootName), false);
+				point.transform.localPosition = new Vector3(k * 4 - 16, 0, 30);
+				added.Add(point);
 			}
 		}
 		Play();
 		Run("frames 10", "set ZombieDefenceGameController ZombieDefenceGameController m_TimeCounter 100", "touch Canvas/GameUI/TopBar/Pause", "touch Canvas/PauseUI/Home");
-		foreach (Transform map in c.m_Scenes)
-		{
-			for (int k = 3; k < 6; k++)
-			{
-				Object.Destroy(map.Find("Terrain/" + c.m_SpawnPointRootName + "/Point" + k).gameObject);
-			}
-		}
+		added.ForEach(Object.Destroy);
 		c.m_SceneRoot.gameObject.SetActive(false);
 		Run("frames 1");
 		string log = Logged(() =>
