@@ -5,7 +5,7 @@ public static class Localization
 {
 	public static readonly string L_NET_ERROR = "网络连接失败，请检查网络";
 	public static readonly string L_NOTLOGIN = "请先登录";
-	public static readonly string L_62 = "上传失败，请重试";
+	public static readonly string L_UPLOAD_FAILED = "上传失败，请重试";
 	public static readonly string L_NOT_IN_CHARTS = "未上榜";
 	public static readonly string L_BIG_RECRUIT_FREE = "免费";
 	public static readonly string L_GOLD_NAME = "金币";

@@ -230,14 +230,14 @@ public class RankData : MonoBehaviour
         }
         if (index > 0)
         {
-            GridLayoutGroup layoutGrop = m_PaihangGridUI.GetComponent<GridLayoutGroup>();
+            GridLayoutGroup layoutGroup = m_PaihangGridUI.GetComponent<GridLayoutGroup>();
 
             // This is the content height for the rows. For example, 3 rows of 100 with spacing 10
             // give 300 + 2*10 + 20 = 340, never less than the parent viewport's height.
-            float height = index * layoutGrop.cellSize.y;
-            height += (index - 1) * layoutGrop.spacing.y + 20;
+            float height = index * layoutGroup.cellSize.y;
+            height += (index - 1) * layoutGroup.spacing.y + 20;
             height = Mathf.Max(m_PaihangGridUI.transform.parent.GetComponent<RectTransform>().sizeDelta.y, height);
-            layoutGrop.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, height);
+            layoutGroup.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, height);
             // The grid is moved down by half its height, which with a centred pivot aligns its top
             // with the parent's centre.
             m_PaihangGridUI.transform.localPosition = new Vector3(0f, -height * 0.5f, 0f);

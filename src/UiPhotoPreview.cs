@@ -383,7 +383,7 @@ public class UiPhotoPreview : UiBase
 			mbShare = false;
 			if(mUS && mUS.uiSystem)
 			{
-				mUS.uiSystem.ShowToastNow(Localization.L_62, ToastType.TOAST_MidTranslation);
+				mUS.uiSystem.ShowToastNow(Localization.L_UPLOAD_FAILED, ToastType.TOAST_MidTranslation);
 			}
 		}
 	}

@@ -310,7 +310,7 @@ public class UiVideoPreview : UiBase
         {
             GetComponent<CanvasGroup>().interactable = true;
             mbShare = false;
-            mUS.uiSystem.ShowToastNow(Localization.L_62, ToastType.TOAST_MidTranslation);
+            mUS.uiSystem.ShowToastNow(Localization.L_UPLOAD_FAILED, ToastType.TOAST_MidTranslation);
         }
     }
 

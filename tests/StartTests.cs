@@ -135,7 +135,7 @@ public class StartTests
 		Boot(s => s["configuration"]["server"] = "http://127.0.0.1:1/");
 		Run("load ARCamera", "frames 1", "touch " + P + "TakePhoto", "frames 2", "touch " + V + "Save");
 		Until(() => Active("Global/UiSystem/Toast(Clone)"));
-		Assert.Equal(Localization.L_62, Text("Global/UiSystem/Toast(Clone)/Text"));
+		Assert.Equal(Localization.L_UPLOAD_FAILED, Text("Global/UiSystem/Toast(Clone)/Text"));
 		Assert.True(GameObject.Find("Global/UiSystem/PhotoPreview").GetComponent<CanvasGroup>().interactable);
 		Run("frames 70");
 		Assert.False(Active("Global/UiSystem/Toast(Clone)"));

@@ -353,21 +353,21 @@ namespace ZombieDefence
                         }
                     }
 
-                    string[] ze = cur[4].Split(',');
-                    if (ze.Length > 0)
+                    string[] types = cur[4].Split(',');
+                    if (types.Length > 0)
                     {
-                        if (ze[0].Equals("ALL"))
+                        if (types[0].Equals("ALL"))
                         {
-                            int ZALL = m_ZombiePrefabs.Length;
-                            curParams.m_ZombieType = new int[ZALL];
+                            int typeCount = m_ZombiePrefabs.Length;
+                            curParams.m_ZombieType = new int[typeCount];
 
-                            for (int i = 0; i < ZALL; ++i) curParams.m_ZombieType[i] = i;
+                            for (int i = 0; i < typeCount; ++i) curParams.m_ZombieType[i] = i;
                         }
                         else
                         {
-                            curParams.m_ZombieType = new int[ze.Length];
+                            curParams.m_ZombieType = new int[types.Length];
 
-                            for (int i = 0; i < ze.Length; ++i) curParams.m_ZombieType[i] = int.Parse(ze[i]);
+                            for (int i = 0; i < types.Length; ++i) curParams.m_ZombieType[i] = int.Parse(types[i]);
                         }
                     }
                 }
@@ -538,20 +538,20 @@ namespace ZombieDefence
             {
                 int second = (int)time;
 
-                int ms = second % 60;
-                int mi = second / 60;
+                int sec = second % 60;
+                int min = second / 60;
 
-                return string.Format("{0:00}:{1:00}", mi, ms);
+                return string.Format("{0:00}:{1:00}", min, sec);
             }
-            int miis = (int)time;
+            int totalSeconds = (int)time;
 
-            int msis = miis % 60;
-            int mis = miis / 60;
+            int seconds = totalSeconds % 60;
+            int minutes = totalSeconds / 60;
 
-            int hr = mis / 60;
-            mis %= 60;
+            int hours = minutes / 60;
+            minutes %= 60;
 
-            return string.Format("{0:00}:{1:00}:{2:00}", hr, mis, msis);
+            return string.Format("{0:00}:{1:00}:{2:00}", hours, minutes, seconds);
         }
 
         public Transform GetKeyRoot()
