@@ -57,9 +57,8 @@ public static class GlobalSettingsAr
     public static long ConvertDateTimeToInt()
     {
         DateTime now = DateTime.Now;
-        DateTime absNow = TimeZone.CurrentTimeZone.ToLocalTime( new System.DateTime(1970, 1, 1, 0, 0, 0, 0));
-        long st = (long)(now - absNow).TotalMilliseconds;
-        return st;
+        DateTime absNow = TimeZone.CurrentTimeZone.ToLocalTime( new DateTime(1970, 1, 1, 0, 0, 0, 0));
+        return (long)(now - absNow).TotalMilliseconds;
     }
 
 	/// <summary>
@@ -136,14 +135,14 @@ public static class GlobalSettingsAr
     public static string CalculateCachePath(string path, bool addCacheExt) {
         // On Android the Java side computes the path.
         if (Application.platform == RuntimePlatform.Android) {
-            UnityEngine.AndroidJavaClass cls = new UnityEngine.AndroidJavaClass("org.cocos2dx.lua.AppActivity");
+            AndroidJavaClass cls = new AndroidJavaClass("org.cocos2dx.lua.AppActivity");
             if(cls != null) {
                 return cls.CallStatic<string>("CalculateCachePath", new object[]{path, addCacheExt});
             }
         }
         string cachePath = null;
-        uint bufferSize = 1024;
-        System.Text.StringBuilder buffer = new System.Text.StringBuilder((int)bufferSize);
+        int bufferSize = 1024;
+        StringBuilder buffer = new StringBuilder(bufferSize);
         if(buffer != null) {
             // Off Android this returns the new empty buffer's string.
             cachePath = buffer.ToString();

@@ -35,7 +35,7 @@ public class ParseSpawnResult : MonoBehaviour
     public void OnSuccess()
     {
         int NumFound = 0;
-        if (m_CollectedDict.ContainsKey(m_ScanTarget) == true)
+        if (m_CollectedDict.ContainsKey(m_ScanTarget))
             NumFound = m_CollectedDict[m_ScanTarget];
 
         // Counts go into the result message, one entry per scanned key.

@@ -215,11 +215,11 @@ public class RankData : MonoBehaviour
         foreach (JsonData value in topList)
         {
             index++;
-            GameObject item = GameObject.Instantiate(m_RankDataItemTemplate, new Vector3(0f, 0f, 0f), Quaternion.identity);
+            GameObject item = GameObject.Instantiate(m_RankDataItemTemplate, Vector3.zero, Quaternion.identity);
             item.transform.SetParent(m_PaihangGridUI.transform, false);
             item.transform.localScale = Vector3.one;
             RankDataItem script = item.GetComponent<RankDataItem>();
-            script.m_UserName = (value["user"]["nickname"]).ToString();
+            script.m_UserName = value["user"]["nickname"].ToString();
             script.m_Score = m_ZombieDefenceGameController.TimeToStr(value["score"].ValueAsInt());
             script.m_Rank = index.ToString();
             

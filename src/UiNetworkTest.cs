@@ -21,7 +21,7 @@ public class UiNetworkTest : MonoBehaviour
 
 		// Without the global object, network stays null and each request method returns without
 		// sending.
-		GameObject globalObj = GameObject.Find((GlobalSettingsAr.GLOBAL_OBJ));
+		GameObject globalObj = GameObject.Find(GlobalSettingsAr.GLOBAL_OBJ);
 		if (globalObj)
 		{
 			network = globalObj.GetComponent<UnityScene>().network;

@@ -206,7 +206,6 @@ public class UiPhotoPreview : UiBase
 				PlatformHelper.GetDefaultTitle(ref mShareTitle);
 			}
 
-			mbShare = true;
 			PlatformHelper.SharePhoto(mPhotoPath, mShareTitle);
 
 			if(this.m_Message)

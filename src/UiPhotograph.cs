@@ -98,8 +98,8 @@ public class UiPhotograph : UiBase
 
 		// The recorder callbacks are static, so the last UiPhotograph to start receives them.
 		mbCanRecord = true;
-		cn.solvatia.SolvatiaRecorder.OnRecorderStartedHandler = new cn.solvatia.SolvatiaRecorder.OnRecorderStarted(onRecordStarted);
-		cn.solvatia.SolvatiaRecorder.OnRecorderStoppedHandler = new cn.solvatia.SolvatiaRecorder.OnRecorderStopped(onRecordStopped);
+		cn.solvatia.SolvatiaRecorder.OnRecorderStartedHandler = onRecordStarted;
+		cn.solvatia.SolvatiaRecorder.OnRecorderStoppedHandler = onRecordStopped;
 
 		// Toggling from the unlocked default leaves the objects locked at start.
 		if(Console.MainConsole.configuration != null && Console.MainConsole.configuration.lockAtStart)
@@ -377,7 +377,7 @@ public class UiPhotograph : UiBase
 
 	public void onEditBgImg()
 	{
-		PlatformHelper.pickImage(new PickImageCallback(editImageCallback));
+		PlatformHelper.pickImage(editImageCallback);
 	}
 
 	protected void editImageCallback(string imagePath)
